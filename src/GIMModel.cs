@@ -645,7 +645,7 @@ namespace QUANORO
         /// 插入子导线
         /// </summary>
         /// <param name="wire"></param>
-        public static void InsertWire(Wire wire)
+        public static void InsertWire(GIM.Project.Wire wire)
         {
             Point3d pt0 = Coor.BLtoXY2(wire.Pt0.BLHA);
             Point3d pt1 = Coor.BLtoXY2(wire.Pt1.BLHA);

@@ -164,7 +164,7 @@ namespace QUANORO
                                     {
                                         if (SubSystem(actPath + subIdx) == "WIRE")
                                         {
-                                            Wire wire = new Wire(actPath + subIdx);
+                                            GIM.Project.Wire wire = new GIM.Project.Wire(actPath + subIdx);
                                             // Built but not passed on; only the wire record
                                             // reaches InsertWire.
                                             WireDevice wireDevice=new WireDevice (devPath+wire.Pointer);

@@ -1966,6 +1966,7 @@ namespace QUANORO
         [CommandMethod("xxx")]
         public static void TRSJIG()
         {
+            Rotate3DJig.Jig();
         }
 
         [CommandMethod("yyy")]

@@ -119,6 +119,7 @@ public class Rotate3DJig : DrawJig
         }
         else if (pPntRes.Status == PromptStatus.OK)
         {
+            if (axis.Equals(Vector3d.XAxis)) xrotateAngle = pPntRes.Value; else if (axis.Equals(Vector3d.YAxis)) yrotateAngle = pPntRes.Value; else zrotateAngle = pPntRes.Value;
             // Returning NoChange for an unchanged angle skips a redraw.
             if (angle == pPntRes.Value)
             {
@@ -139,7 +140,7 @@ public class Rotate3DJig : DrawJig
     }
 
     //调用jig的方法
-    protected static bool Jig()
+    public static bool Jig()
     {
         try
         {
@@ -188,7 +189,7 @@ public class Rotate3DJig : DrawJig
                     {
                         Rotate3DJig.step += 1;
                     }
-                } while (Res.Status == PromptStatus.OK && Rotate3DJig.step <= Rotate3DJig.totalStepNum);
+                } while ((Res.Status == PromptStatus.OK || Res.Status == PromptStatus.Keyword) && Rotate3DJig.step <= Rotate3DJig.totalStepNum);
                 // Starting from 1, three accepted drags bring step to 4, which is totalStepNum +
                 // 1; only then are the entities transformed and the transaction committed.
                 if (Res.Status == PromptStatus.OK && Rotate3DJig.step == Rotate3DJig.totalStepNum + 1)

@@ -212,6 +212,9 @@ namespace QUANORO.Common
         }
         #endregion
 
+        // 不给 guid 时,这一对线和文字记一个新的 GUID(ExDic "GUID" 表),与别的标注区分
+        public static void DistanceLabel(Document doc, Point3d pt1, Point3d pt2, double distance) => DistanceLabel(doc, pt1, pt2, distance, Guid.NewGuid());
+
         /// <summary>
         /// 距离标注
         /// </summary>

@@ -38,15 +38,15 @@ namespace QUANORO.Common
                 Point3d pt = new Point3d();
                 if (i == 0)
                 {
-                    // Each cylinder's base sits at the bottom of its layer, Elevation - Depth, and
-                    // its height runs up to the layer above. For example, depths 2 and 5 give
-                    // heights 2 and 3.
-                    pt = new Point3d(X, Y, Elevation - GeoLayers[i].Depth);
+                    // Each cylinder hangs from the top of its layer (Draw.Cylinder takes the top
+                    // centre) down to the layer's bottom, Elevation - Depth. For example, depths 2
+                    // and 5 give heights 2 and 3.
+                    pt = new Point3d(X, Y, Elevation);
                     QUANORO.Draw.Cylinder(pt, GeoLayers[i].Depth, 0.5, co);
                 }
                 else
                 {
-                    pt = new Point3d(X, Y, Elevation - GeoLayers[i].Depth);
+                    pt = new Point3d(X, Y, Elevation - GeoLayers[i - 1].Depth);
                     // Thickness is this depth minus the previous one. Out-of-order depths give a
                     // non-positive height.
                     QUANORO.Draw.Cylinder(pt, GeoLayers[i].Depth - GeoLayers[i - 1].Depth, 0.5, co);

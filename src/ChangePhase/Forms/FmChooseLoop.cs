@@ -11,6 +11,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using QUANORO.MoveMultipleEntityJig;
 using QUANORO.Forms;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace QUANORO.ChangePhase.Forms
 {
