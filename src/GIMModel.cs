@@ -509,11 +509,11 @@ namespace QUANORO
             string familyname = finfo.Name.Replace(".fam", ".dev");
 
             //杆塔整体所在文件夹
-            string g_Path = finfo.Directory.FullName;
+            string g_Path = finfo.Directory.FullName + "\\";
             //阶段文件所在
-            string phm_Path = finfo.Directory.Parent.FullName + "PHM";
+            string phm_Path = finfo.Directory.Parent.FullName + "\\PHM\\";
             //模块文件所在
-            string mod_Path = finfo.Directory.Parent.FullName + "MOD";
+            string mod_Path = finfo.Directory.Parent.FullName + "\\MOD\\";
             //获取装配体信息
             Dev dev_Base = new Dev(td.BaseFamily.Path.Replace(".fam", ".dev"));
 
@@ -791,9 +791,9 @@ namespace QUANORO
                         blkref.TransformBy(mx);
                         //坐标转换
                         Point3d insert = Coor.BLtoXY2(blha);
-                        // The move lowers the block by the total depth h1+h2+h3 below the surveyed
-                        // height.
-                        Matrix3d matrix = Matrix3d.Displacement(new Vector3d(insert.X, insert.Y, insert.Z - h1 - h2 - h3));
+                        // The block is built downward from its origin, so the pile top goes to the
+                        // surveyed height.
+                        Matrix3d matrix = Matrix3d.Displacement(new Vector3d(insert.X, insert.Y, insert.Z));
                         blkref.TransformBy(matrix);
                         //旋转
                         Matrix3d mat = Matrix3d.Rotation(blha.A * Math.PI / 180 - Math.PI / 2, new Vector3d(0, 0, 1), insert);

@@ -115,12 +115,7 @@ namespace QUANORO
 
                                         }
                                     }
-                                    // The counter is never reset and is shared by every tower, so
-                                    // after the second tower that has strings, later towers draw
-                                    // only their first string.
                                     groupCount++;
-                                    if (groupCount == 2)
-                                        break;
                                 }
 
                                 if (group.BaseNum > 0)

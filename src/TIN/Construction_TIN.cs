@@ -18,22 +18,23 @@ namespace QUANORO
         }
 
         /// <summary>
-        /// 返回 Delaunay 三角形(顶点为原来的三维点,逆时针);平面位置相同的点只用第一个。
-        /// 不足三点或全在一条直线上时返回 null。
+        /// 返回 Delaunay 三角形(顶点为原来的三维点,逆时针);平面位置重复的点只用第一个
+        /// (后来的点落在已有顶点上,不在任何外接圆内)。不足三点或全在一条直线上时返回 null。
         /// </summary>
         public TriangleList Triangle_const()
         {
-            List<Point> pts = points.pointList.GroupBy(p => new { p.X, p.Y }).Select(g => g.First()).ToList();
+            List<Point> pts = points.pointList;
             int n = pts.Count;
             if (n < 3) return null;
-            // 以外包矩形中心为原点计算,减少大坐标的舍入误差;n..n+2 为包住全部点的超级三角形
+            // 以外包矩形中心为原点计算,减少大坐标的舍入误差;n..n+2 为超级三角形,取得足够大,
+            // 以免凸包边上近于共线的点缺三角形
             double minX = pts.Min(p => p.X), maxX = pts.Max(p => p.X), minY = pts.Min(p => p.Y), maxY = pts.Max(p => p.Y);
             double cx = (minX + maxX) / 2, cy = (minY + maxY) / 2, d = Math.Max(maxX - minX, maxY - minY);
             double[] x = new double[n + 3], y = new double[n + 3];
             for (int i = 0; i < n; i++) { x[i] = pts[i].X - cx; y[i] = pts[i].Y - cy; }
-            x[n] = -1000 * d; y[n] = -1000 * d;
-            x[n + 1] = 1000 * d; y[n + 1] = -1000 * d;
-            x[n + 2] = 0; y[n + 2] = 1000 * d;
+            x[n] = -10000 * d; y[n] = -10000 * d;
+            x[n + 1] = 10000 * d; y[n + 1] = -10000 * d;
+            x[n + 2] = 0; y[n + 2] = 10000 * d;
             List<int[]> tris = new List<int[]> { new int[] { n, n + 1, n + 2 } };
             for (int i = 0; i < n; i++)
             {

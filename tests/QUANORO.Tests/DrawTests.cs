@@ -238,6 +238,70 @@ namespace QUANORO.Tests
             Assert.Equal(2, ModelSpace().Count);
         }
 
+        // A hand-written A3 sheet (420 × 297) in the stand-in's text drawing format: the frame as four
+        // lines on the given layer, a title-block text, one drawing text and the text styles the jobs use.
+        private static string WriteA3Sheet(string name, string frameLayer)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllLines(path, new[]
+            {
+                "STYLE name=tbwz file=txt", "STYLE name=hz file=txt",
+                "LINE layer=" + frameLayer + " p1=0,0,0 p2=420,0,0", "LINE layer=" + frameLayer + " p1=420,0,0 p2=420,297,0",
+                "LINE layer=" + frameLayer + " p1=420,297,0 p2=0,297,0", "LINE layer=" + frameLayer + " p1=0,297,0 p2=0,0,0",
+                "TEXT pos=240,20,0 height=3 text=旧图签",
+                "TEXT pos=100,150,0 height=5 text=塔位明细",
+            });
+            return path;
+        }
+
+        private static List<Entity> ReadModelSpace(string path)
+        {
+            Database db = new Database(false, true);
+            db.ReadDwgFile(path, FileShare.Read, true, "");
+            return ModelSpace(db);
+        }
+
+        private static void AssertA3FrameSwapped(List<Entity> ms, string year, string month)
+        {
+            BlockReference frame = Assert.Single(ms.OfType<BlockReference>());
+            Assert.Equal("A3", frame.Name);
+            AssertPoint(Point3d.Origin, frame.Position);
+            Assert.Equal(new Point3d(420, 297, 0), frame.GeometricExtents.MaxPoint);
+            Assert.Empty(ms.OfType<Line>());
+            List<MText> texts = ms.OfType<MText>().ToList();
+            AssertPoint(new Point3d(307, 8.5, 0), texts.Single(t => t.Text == year).Location);
+            AssertPoint(new Point3d(319.5, 8.5, 0), texts.Single(t => t.Text == month).Location);
+            DBText kept = Assert.Single(ms.OfType<DBText>());
+            Assert.Equal("塔位明细", kept.TextString);
+            AssertPoint(new Point3d(100, 150, 0), kept.Position);
+        }
+
+        [Fact]
+        public void S2Znew_DWGS2ZnewSwapsTheA3FrameBlockAndWritesYearAndMonth()
+        {
+            Drawing.Fresh();
+            string src = WriteA3Sheet("S101S-01.dwg", "0"), dest = Path.Combine(Path.GetTempPath(), "S101Z-01.dwg");
+
+            Assert.Equal("", Base.DWGS2Znew(src, dest, 2024, 5));
+
+            AssertA3FrameSwapped(ReadModelSpace(dest), "2024", "5");
+        }
+
+        [Fact]
+        public void PDMTK_ChangeFrameReplacesTheDxfFrameLinesWithTheA3Block()
+        {
+            Drawing.Fresh();
+            string src = WriteA3Sheet("pdm.dxf", "DXF_FRAME"), dest = Path.ChangeExtension(src, ".dwg");
+
+            using (Forms.FmPDM form = new Forms.FmPDM())
+                Assert.Equal("", typeof(Forms.FmPDM).GetMethod("ChangeFrame", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { src, dest, 2023, 11 }));
+
+            List<Entity> ms = ReadModelSpace(dest);
+            // ChangeFrame erases only DXF_FRAME entities, so the old title-block text stays.
+            ms.RemoveAll(e => e is DBText t && t.TextString == "旧图签");
+            AssertA3FrameSwapped(ms, "2023", "11");
+        }
+
         [Fact]
         public void yyy_PlineJigDrawsLinesAndATangentArcAndUndoes()
         {

@@ -127,6 +127,15 @@ ARM = 5,6";
             Assert.True(expected.DistanceTo(actual) < 1e-3, "expected " + expected + ", got " + actual);
         }
 
+        // GIMModel is internal to QUANORO.
+        static void GimModel(string method, params object[] args)
+        {
+            typeof(GIMParser).Assembly.GetType("QUANORO.GIMModel").GetMethod(method).Invoke(null, args);
+        }
+
+        // Gauss-Krüger, CGCS2000, 3° zone about 114°E: t1 (30°N 114°E) on the central meridian.
+        static readonly Point3d T1 = new Point3d(500000, 3320113.3978, 100), T2 = new Point3d(500289.4501, 3320445.9590, 105);
+
         static void Box(Entity e, Point3d min, Point3d max)
         {
             Near(min, e.GeometricExtents.MinPoint);
@@ -146,20 +155,18 @@ ARM = 5,6";
             Assert.Equal(2, towers.Count);
             Assert.Equal(2, strings.Count);
             Assert.Equal(2, piles.Count);
-            // Gauss-Krüger, CGCS2000, 3° zone about 114°E; t1 on the central meridian, bearing 90° (no turn);
-            // t2 (bearing 180°) turned 90° anticlockwise, so its cross-arm points north.
-            Point3d t1 = new Point3d(500000, 3320113.3978, 100), t2 = new Point3d(500289.4501, 3320445.9590, 105);
+            // t1 has bearing 90° (no turn); t2 (bearing 180°) is turned 90° anticlockwise, so its cross-arm points north.
             // 30 m height: bodies B1+B2, leg L30 and sub-leg S0 (reduction 0), foot at the surveyed height.
-            Box(towers[0], t1, t1 + new Vector3d(3, 0, 36));
-            Box(towers[1], t2, t2 + new Vector3d(0, 3, 36));
-            Box(strings[0], t1 + new Vector3d(3, 0, 28), t1 + new Vector3d(3.1, 0, 30));
-            Box(strings[1], t2 + new Vector3d(0, 3, 28), t2 + new Vector3d(0, 3.1, 30));
+            Box(towers[0], T1, T1 + new Vector3d(3, 0, 36));
+            Box(towers[1], T2, T2 + new Vector3d(0, 3, 36));
+            Box(strings[0], T1 + new Vector3d(3, 0, 28), T1 + new Vector3d(3.1, 0, 30));
+            Box(strings[1], T2 + new Vector3d(0, 3, 28), T2 + new Vector3d(0, 3.1, 30));
             // Pile 1 + 0.5 + 6 m deep, widest 1.6 m, top at the tower foot.
-            Box(piles[0], t1 + new Vector3d(-0.8, -0.8, -7.5), t1 + new Vector3d(0.8, 0.8, 0));
-            Box(piles[1], t2 + new Vector3d(-0.8, -0.8, -7.5), t2 + new Vector3d(0.8, 0.8, 0));
+            Box(piles[0], T1 + new Vector3d(-0.8, -0.8, -7.5), T1 + new Vector3d(0.8, 0.8, 0));
+            Box(piles[1], T2 + new Vector3d(-0.8, -0.8, -7.5), T2 + new Vector3d(0.8, 0.8, 0));
             Polyline3d wire = ents.OfType<Polyline3d>().Single();
-            Near(t1 + new Vector3d(3, 0, 28), wire.StartPoint);
-            Near(t2 + new Vector3d(0, 3, 28), wire.EndPoint);
+            Near(T1 + new Vector3d(3, 0, 28), wire.StartPoint);
+            Near(T2 + new Vector3d(0, 3, 28), wire.EndPoint);
         }
 
         [Fact]
@@ -183,7 +190,6 @@ ARM = 5,6";
             TowerDevice dy = new TowerDevice(file.FullName);
             Dev d1 = new Dev(pathDev + dy.Pointer);
             Assert.Equal(2, d1.ModelNum);
-            MethodInfo insertSTL = typeof(GIMParser).Assembly.GetType("QUANORO.GIMModel").GetMethod("InsertSTL");
             foreach (SolidModel sm in d1.SolidModels)
             {
                 List<Matrix3d> matrixes = new List<Matrix3d>();
@@ -192,7 +198,7 @@ ARM = 5,6";
                 if (!sm.Matrix.Equals(Matrix3d.Identity)) matrixes.Add(sm.Matrix);
                 Phm p2 = new Phm(pathPhm + d3.SolidModels[0].Model);
                 if (!p2.SolidModels[0].Matrix.Equals(Matrix3d.Identity)) matrixes.Add(p2.SolidModels[0].Matrix);
-                insertSTL.Invoke(null, new object[] { pathMod + p2.SolidModels[0].Model, p2.SolidModels[0].Model, matrixes, null });
+                GimModel("InsertSTL", pathMod + p2.SolidModels[0].Model, p2.SolidModels[0].Model, matrixes, null);
             }
 
             // Without a position InsertSTL turns the result -90° about Z (bearing 0).
@@ -204,6 +210,18 @@ ARM = 5,6";
                 Point3d[] v = { Point3d.Origin.TransformBy(all), new Point3d(0.1, 0, 0).TransformBy(all), new Point3d(0, 0, 2).TransformBy(all) };
                 Box(refs[i], new Point3d(v.Min(p => p.X), v.Min(p => p.Y), v.Min(p => p.Z)), new Point3d(v.Max(p => p.X), v.Max(p => p.Y), v.Max(p => p.Z)));
             }
+        }
+
+        [Fact]
+        public void InsertDevice_DrawsThePartsOfTheFamilysAssemblyAtTheSurveyedPoint()
+        {
+            string pkg = Package();
+            W(Path.Combine(pkg, "CBM"), "sd.cbm", "TYPE = F4Device", "POINTER = s.dev", "BASEFAMILY = s.fam");
+            W(Path.Combine(pkg, "DEV"), "s.fam", "NOMINALHEIGHT = H = 0,");
+            Document doc = Drawing.Fresh();
+            // s.fam -> s.dev (DEV) -> ins.dev, turned over -> ins.phm (PHM) -> ins.stl (MOD).
+            GimModel("InsertDevice", new TowerDevice(Path.Combine(pkg, "CBM", "sd.cbm")), new BLHA("30,114,100,90"));
+            Box(ModelSpace(doc).OfType<BlockReference>().Single(), T1 + new Vector3d(0, 0, -2), T1 + new Vector3d(0.1, 0, 0));
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using QUANORO.ChangePhase;
 using QUANORO.ChangePhase.Forms;
 using QUANORO.Forms;
 using Xunit;
@@ -115,7 +114,7 @@ namespace QUANORO.Tests
             Assert.Equal("3,30,C,1", Attr(sjr, "G1"));
 
             Drawing.Type(Towers());
-            List<Tower> towers = FmChooseLoop.GetTowers();
+            var towers = FmChooseLoop.GetTowers();
             Assert.Equal(new[] { "单回架构", "双回", "单回" }, towers.Select(t => t.Class));
             Assert.Equal(new[] { "1", "2", "3" }, towers.Select(t => t.ID));
             Assert.Equal(new[] { null, "SJ30", "J18" }, towers.Select(t => t.Type));

@@ -77,6 +77,12 @@ namespace QUANORO.Tests
 
             Assert.Equal(11, tris.Count);
             AssertDelaunay(points, tris);
+
+            // (11,12) lies 0.05 inside the hull edge (19,7)-(0,19): its thin triangle must be there too.
+            points = Read("1,,19,7,0", "2,,11,12,0", "3,,2,9,0", "4,,0,19,0");
+            tris = new Construction_TIN(points).Triangle_const();
+            Assert.Equal(3, tris.Count);
+            AssertDelaunay(points, tris);
         }
 
         [Fact]

@@ -392,7 +392,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetBulgeAt(int index, double bulge) { W(); pl.Bulge[index] = bulge; }
         public double GetBulgeAt(int index) => pl.Bulge[index];
         internal override bool IsClosed => pl.Closed;
-        internal override Point3d Vertex0 => pl.W(0);
+        internal override Point3d Vertex0 => pl.P.Count > 0 ? pl.W(0) : base.Vertex0;
         internal override List<Seg> Segs() => pl.Segs();
         internal override void Transform(Matrix3d m) { pl.Transform(m); }
         internal override void CopyState() { pl = pl.Copy(); }
@@ -430,7 +430,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal => pl.Normal;
         public double Length => Total;
         internal override bool IsClosed => pl.Closed;
-        internal override Point3d Vertex0 => pl.W(0);
+        internal override Point3d Vertex0 => pl.P.Count > 0 ? pl.W(0) : base.Vertex0;
         internal override List<Seg> Segs() => pl.Segs();
         internal override void Transform(Matrix3d m) { pl.Transform(m); }
         internal override void CopyState() { pl = pl.Copy(); }
@@ -451,7 +451,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public new bool Closed { get => closed; set { W(); closed = value; } }
         public double Length => Total;
         internal override bool IsClosed => closed;
-        internal override Point3d Vertex0 => pts[0];
+        internal override Point3d Vertex0 => pts.Count > 0 ? pts[0] : base.Vertex0;
         internal override List<Seg> Segs() => Chain(pts, closed);
         internal override void Transform(Matrix3d m) { pts = pts.Select(p => p.TransformBy(m)).ToList(); }
         internal override void CopyState() { pts = new List<Point3d>(pts); }
@@ -473,7 +473,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool AppendVertex(Point3d vertex) { W(); pts.Add(vertex); return true; }
         public bool HasArrowHead { get => arrow; set { W(); arrow = value; } }
         public ObjectId Annotation { get => annotation; set { W(); annotation = value; } }
-        internal override Point3d Vertex0 => pts[0];
+        internal override Point3d Vertex0 => pts.Count > 0 ? pts[0] : base.Vertex0;
         internal override List<Seg> Segs() => Polyline3d.Chain(pts, false);
         internal override void Transform(Matrix3d m) { pts = pts.Select(p => p.TransformBy(m)).ToList(); }
         internal override void CopyState() { pts = new List<Point3d>(pts); }

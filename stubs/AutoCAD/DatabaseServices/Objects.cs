@@ -15,7 +15,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     // AutoCAD 报错时给出 ErrorStatus 名, 这里作为异常消息
     internal static class Err
     {
-        internal static InvalidOperationException X(string status) { Console.Error.WriteLine("DBGERR " + status + Environment.StackTrace); return new InvalidOperationException(status); }
+        internal static InvalidOperationException X(string status) => new InvalidOperationException(status);
     }
 
     public partial struct Handle
