@@ -102,10 +102,10 @@ namespace QUANORO.Common
         public static double MinDistance(Polyline3d pl1, Polyline3d pl2, ref Point3d pt1, ref Point3d pt2)
         {
             double min = pl1.StartPoint.DistanceTo(pl2.StartPoint);
+            pt1 = pl1.StartPoint; pt2 = pl2.StartPoint;
             // The first polyline is sampled every 0.1 units against the true closest point on the
             // second. The result is therefore an approximation, and the cost grows with length.
-            // The start-to-start distance is the initial guess, and pt1 and pt2 stay unchanged if
-            // no sample beats it.
+            // The start-to-start pair is the initial guess, kept if no sample beats it.
             for (double i = 0; i < pl1.Length; i += 0.1)
             {
                 Point3d pt01 = pl1.GetPointAtDist(i);

@@ -22,7 +22,7 @@ namespace QUANORO
         /// <summary>
         /// 选择导线（3D多段线）与被跨越物（直线），其他对象忽略
         /// </summary>
-        internal static bool SelectCross(Editor ed, Transaction trans, List<Polyline3d> pls, List<Line> ls)
+        private static bool SelectCross(Editor ed, Transaction trans, List<Polyline3d> pls, List<Line> ls)
         {
             ed.WriteMessage("\n选择导线悬链线：");
             PromptSelectionResult res1 = ed.GetSelection();
@@ -50,21 +50,28 @@ namespace QUANORO
         private void btnDraw_Click(object sender, EventArgs e)
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
-            Point3d pt1 = Point3d.Origin;
-            Point3d pt2 = Point3d.Origin;
-            double dis;
+            using (doc.LockDocument())
             using (Transaction trans = doc.Database.TransactionManager.StartTransaction())
             {
                 List<Polyline3d> pls = new List<Polyline3d>();
                 List<Line> ls = new List<Line>();
                 if (!SelectCross(doc.Editor, trans, pls, ls))
                     return;
-                //所有导线与所有被跨越物之间的最小距离
-                dis = Common.Base.MinDistance(pls, ls, ref pt1, ref pt2);
+                Label(doc, trans, pls, ls);
                 trans.Commit();
             }
-            Common.Base.DistanceLabel(doc, pt1, pt2, dis, Guid.NewGuid());
             this.DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// 所有导线与所有被跨越物之间的最小距离，标注一次
+        /// </summary>
+        protected virtual void Label(Document doc, Transaction trans, List<Polyline3d> pls, List<Line> ls)
+        {
+            Point3d pt1 = Point3d.Origin;
+            Point3d pt2 = Point3d.Origin;
+            double dis = Common.Base.MinDistance(pls, ls, ref pt1, ref pt2);
+            Common.Base.DistanceLabel(doc, pt1, pt2, dis, Guid.NewGuid());
         }
     }
 }

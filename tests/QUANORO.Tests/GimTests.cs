@@ -232,19 +232,31 @@ ARM = 5,6";
             Document doc = Drawing.Fresh("10,20,0");
             Tower.FmTower fm = new Tower.FmTower();
 
-            // "打开Mod": answer the file dialog (Mono's own dialog form) with the .mod.
-            EventHandler pick = null;
-            pick = (s, e) =>
+            // "打开Mod": answer the file dialog (Mono's own dialog form) with the .mod. The dialog opens in the folder
+            // last used (kept in ~/.mono/mwf_config) or ~/Desktop, and refuses any file while that folder is missing,
+            // so the .mod's folder is typed first. A message box or a dialog still open after the answer ends the
+            // dialog and fails the test.
+            string failure = null;
+            bool answered = false;
+            EventHandler pick = (s, e) =>
             {
-                Form dlg = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
-                if (dlg == null) return;
-                System.Windows.Forms.Application.Idle -= pick;
+                Form[] open = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray();
+                Form box = open.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"), dlg = open.FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                if (box != null) { failure = (string)box.GetType().GetField("msgbox_text", Hidden).GetValue(box); box.Close(); return; }
+                if (dlg == null || dlg.DialogResult != DialogResult.None) return;
+                if (answered) { failure = failure ?? "The file dialog stayed open."; dlg.DialogResult = DialogResult.Cancel; return; }
+                answered = true;
                 object owner = dlg.GetType().GetField("owner", Hidden).GetValue(dlg);
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Hidden).GetValue(owner)).Text = mod;
-                ((Button)typeof(FileDialog).GetField("openSaveButton", Hidden).GetValue(owner)).PerformClick();
+                foreach (string name in new[] { Path.GetDirectoryName(mod), mod })
+                {
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Hidden).GetValue(owner)).Text = name;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", Hidden).GetValue(owner)).PerformClick();
+                }
             };
             System.Windows.Forms.Application.Idle += pick;
-            typeof(Tower.FmTower).GetMethod("btnOpenMod_Click", Hidden).Invoke(fm, new object[] { null, EventArgs.Empty });
+            try { typeof(Tower.FmTower).GetMethod("btnOpenMod_Click", Hidden).Invoke(fm, new object[] { null, EventArgs.Empty }); }
+            finally { System.Windows.Forms.Application.Idle -= pick; }
+            Assert.Null(failure);
 
             ComboBox height = (ComboBox)typeof(Tower.FmTower).GetField("combHeight", Hidden).GetValue(fm);
             ComboBox subLeg = (ComboBox)typeof(Tower.FmTower).GetField("combSubleg", Hidden).GetValue(fm);
