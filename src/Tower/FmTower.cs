@@ -218,7 +218,7 @@ namespace QUANORO.Tower
                 {
                     foreach (Leg l in tm.Legs)
                     {
-                        if (l.ID == nh.Leg && l.SubLegs.Count > 0)
+                        if (l.ID.ToUpper() == nh.Leg.ToUpper() && l.SubLegs.Count > 0)
                         {
                             combSubleg.Items.Clear();
                             foreach (SubLeg sl in l.SubLegs)
