@@ -15,13 +15,5 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static object AcadApplication => acadApplication ?? (acadApplication = new Interop.ComApplication());
 
         public static void SetSystemVariable(string name, object value) { variables[name] = value; }
-
-        public static object GetSystemVariable(string name)
-        {
-            object value;
-            return variables.TryGetValue(name, out value) ? value : null;
-        }
-
-        public static void ShowAlertDialog(string message) { Console.WriteLine(message); }
     }
 }

@@ -8,16 +8,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
 {
     public sealed partial class Document
     {
-        internal Document(Database database, string name)
+        internal Document(Database database)
         {
             Database = database;
-            Name = name;
             Editor = new Editor(this);
             TransactionManager = new TransactionManager(database);
         }
 
         public Database Database { get; }
-        public string Name { get; }
         public Editor Editor { get; }
         public TransactionManager TransactionManager { get; }
 

@@ -1,20 +1,16 @@
 // Stand-in for AutoCAD (Autodesk.AutoCAD.ApplicationServices): plain replacement so QUANORO builds and runs; not Autodesk's code.
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    public sealed partial class DocumentCollection : IEnumerable
+    public sealed partial class DocumentCollection
     {
         private readonly List<Document> documents = new List<Document>();   // 打开的顺序
         private readonly List<Document> activated = new List<Document>();   // 最近激活的在最后
-        private int drawings;
 
         internal DocumentCollection() { }
-
-        public int Count => documents.Count;
 
         // 工作数据库跟随活动文档
         public Document MdiActiveDocument
@@ -32,11 +28,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
         {
             Database db = new Database(false, true);
             db.ReadDwgFile(fileName, FileShare.ReadWrite, true, "");
-            return Add(new Document(db, fileName));
+            return Add(new Document(db));
         }
 
-        public Document Add(string template) =>
-            Add(new Document(new Database(true, true), "Drawing" + ++drawings + ".dwg"));
+        public Document Add(string template) => Add(new Document(new Database(true, true)));
 
         private Document Add(Document doc)
         {
@@ -52,7 +47,5 @@ namespace Autodesk.AutoCAD.ApplicationServices
             activated.Remove(doc);
             MdiActiveDocument = MdiActiveDocument;
         }
-
-        public IEnumerator GetEnumerator() => documents.GetEnumerator();
     }
 }

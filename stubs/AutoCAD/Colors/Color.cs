@@ -40,10 +40,6 @@ namespace Autodesk.AutoCAD.Colors
         public byte Green => ColorMethod == ColorMethod.ByColor ? g : (byte)Aci(index)[1];
         public byte Blue => ColorMethod == ColorMethod.ByColor ? b : (byte)Aci(index)[2];
 
-        public override string ToString() =>
-            ColorMethod == ColorMethod.ByLayer ? "BYLAYER" : ColorMethod == ColorMethod.ByBlock ? "BYBLOCK"
-            : ColorMethod == ColorMethod.None ? "NONE" : ColorMethod == ColorMethod.ByColor ? r + "," + g + "," + b : index.ToString();
-
         // ACI 调色板: 1-9 标准色, 10-249 每 15° 一个色相 × 5 个亮度 × (全饱和/半饱和), 250-255 灰阶
         private static int[] Aci(int i)
         {

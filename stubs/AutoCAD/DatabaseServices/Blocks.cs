@@ -9,8 +9,8 @@ using Autodesk.AutoCAD.Geometry;
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
-    public enum TextVerticalMode { TextBase = 0, TextBottom = 1, TextVerticalMid = 2, TextTop = 3 }
-    public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
+    public enum TextVerticalMode { TextBase = 0, TextVerticalMid = 2, TextTop = 3 }
+    public enum AttachmentPoint { TopLeft = 1, MiddleCenter = 5 }
 
     internal static class TextBox
     {
@@ -37,15 +37,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public DBText() { }
         public Point3d Position { get => position; set { W(); position = value; } }
-        public Point3d AlignmentPoint { get => alignment; set { W(); alignment = value; } }
         public double Height { get => height; set { W(); height = value; } }
         public string TextString { get => text; set { W(); text = value ?? ""; } }
         public double Rotation { get => rotation; set { W(); rotation = value; } }
         public double WidthFactor { get => widthFactor; set { W(); widthFactor = value; } }
-        public double Oblique { get => oblique; set { W(); oblique = value; } }
         public ObjectId TextStyleId { get => style; set { W(); style = value; } }
-        public TextHorizontalMode HorizontalMode { get => hmode; set { W(); hmode = value; } }
-        public TextVerticalMode VerticalMode { get => vmode; set { W(); vmode = value; } }
         internal bool IsDefaultAlignment => hmode == TextHorizontalMode.TextLeft && vmode == TextVerticalMode.TextBase;
 
         internal override void OnAppend(Database d) { if (style.IsNull) style = d.Textstyle; }
@@ -87,14 +83,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal string tag = "", prompt = "";
         internal bool constant, invisible;
         public AttributeDefinition() { }
-        public AttributeDefinition(Point3d position, string value, string tag, string prompt, ObjectId style)
-        {
-            this.position = position; text = value ?? ""; this.tag = tag; this.prompt = prompt; this.style = style;
-        }
-        public string Tag { get => tag; set { W(); tag = value; } }
-        public string Prompt { get => prompt; set { W(); prompt = value; } }
-        public bool Constant { get => constant; set { W(); constant = value; } }
-        public bool Invisible { get => invisible; set { W(); invisible = value; } }
+        public string Tag { get => tag; }
     }
 
     public partial class AttributeReference : DBText
@@ -102,8 +91,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal string tag = "";
         internal bool invisible;
         public AttributeReference() { }
-        public string Tag { get => tag; set { W(); tag = value; } }
-        public bool Invisible { get => invisible; set { W(); invisible = value; } }
+        public string Tag { get => tag; }
 
         // 取属性定义的文字、标记与特性, 再按块参照的变换放到位
         public void SetAttributeFromBlock(AttributeDefinition attributeDefinition, Matrix3d blockTransform)
@@ -130,7 +118,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Text => Strip(contents);
         public Point3d Location { get => location; set { W(); location = value; } }
         public double TextHeight { get => textHeight; set { W(); textHeight = value; } }
-        public double Width { get => width; set { W(); width = value; } }
         public AttachmentPoint Attachment { get => attach; set { W(); attach = value; } }
         public ObjectId TextStyleId { get => style; set { W(); style = value; } }
 
@@ -191,7 +178,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public override string ToString() => "(" + X + "," + Y + "," + Z + ")";
     }
 
     public partial class BlockReference : Entity
@@ -210,12 +196,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             atts = new AttributeCollection(this);
         }
         public string Name => ((BlockTableRecord)btr.Obj).name;
-        public Point3d Position { get => position; set { W(); position = value; } }
-        public double Rotation { get => rotation; set { W(); rotation = value; } }
-        public Scale3d ScaleFactors { get => scale; set { W(); scale = value; } }
+        public Point3d Position { get => position; }
         public ObjectId BlockTableRecord => btr;
         public ObjectId DynamicBlockTableRecord => btr;
-        public bool IsDynamicBlock => false;
         public AttributeCollection AttributeCollection => atts;
 
         // 块坐标 -> 世界坐标: 减去块基点, 缩放, 绕法向转 Rotation, 置于 Position
@@ -286,7 +269,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         private List<AttributeReference> Live => list.Where(a => !a.erased).ToList();
-        public int Count => Live.Count;
         public ObjectId this[int index] => Live[index].ObjectId;
         public IEnumerator GetEnumerator() => Live.Select(a => a.ObjectId).ToList().GetEnumerator();
     }

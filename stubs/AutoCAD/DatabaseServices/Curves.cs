@@ -1,6 +1,5 @@
 // Stand-in for AutoCAD (Autodesk.AutoCAD.DatabaseServices): plain replacement so QUANORO builds and runs; not Autodesk's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.Colors;
@@ -29,14 +28,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
         public Color Color { get => color; set { W(); color = value; } }
-        public int ColorIndex
-        {
-            get => color.ColorIndex;
-            set => Color = Color.FromColorIndex(value == 256 ? ColorMethod.ByLayer : value == 0 ? ColorMethod.ByBlock : ColorMethod.ByAci, (short)value);
-        }
-        public string Linetype { get => linetype; set { W(); linetype = value; } }
         public double LinetypeScale { get => ltScale; set { W(); ltScale = value; } }
-        public bool Visible { get => visible; set { W(); visible = value; } }
 
         public Extents3d GeometricExtents => Extents();
         public void TransformBy(Matrix3d transform) { W(); Transform(transform); }
@@ -150,12 +142,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual Point3d StartPoint
         {
             get { List<Seg> s = Segs(); return s.Count > 0 ? s[0].A : Vertex0; }
-            set => throw Err.X("eNotApplicable");
         }
         public virtual Point3d EndPoint
         {
             get { List<Seg> s = Segs(); return s.Count > 0 ? s[s.Count - 1].B : Vertex0; }
-            set => throw Err.X("eNotApplicable");
         }
         public double StartParam => DistToParam(0);
         public double EndParam => DistToParam(Total);
@@ -204,19 +194,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return s[s.Count - 1].B;
         }
 
-        public double GetDistAtPoint(Point3d point)
-        {
-            double acc = 0, best = double.MaxValue, at = 0;
-            foreach (Seg g in Segs())
-            {
-                double t = g.Near(point, false, false), d = g.At(t).DistanceTo(point);
-                if (d < best) { best = d; at = acc + t; }
-                acc += g.Len;
-            }
-            if (best > 1e-8 * Math.Max(1, acc)) throw Err.X("eInvalidInput");
-            return at;
-        }
-
         // extend: 开曲线的首末段延长 (直线成无限长, 圆弧成整圆)
         public Point3d GetClosestPointTo(Point3d givenPoint, bool extend)
         {
@@ -245,10 +222,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Point3d s, e;
         public Line() { }
         public Line(Point3d pointer1, Point3d pointer2) { s = pointer1; e = pointer2; }
-        public override Point3d StartPoint { get => s; set { W(); s = value; } }
-        public override Point3d EndPoint { get => e; set { W(); e = value; } }
+        public override Point3d StartPoint { get => s; }
+        public override Point3d EndPoint { get => e; }
         public double Length => s.DistanceTo(e);
-        public Vector3d Delta => e - s;
         internal override List<Seg> Segs() => new List<Seg> { Seg.Line(s, e) };
         internal override double DistToParam(double d) => d;
         internal override double ParamToDist(double p) => p;
@@ -268,13 +244,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.center = center; this.normal = normal.GetNormal(); this.radius = radius;
             start = Ecs.Norm(startAngle); end = Ecs.Norm(endAngle);
         }
-        public Point3d Center { get => center; set { W(); center = value; } }
-        public Vector3d Normal { get => normal; set { W(); normal = value.GetNormal(); } }
-        public double Radius { get => radius; set { W(); radius = value; } }
-        public double StartAngle { get => start; set { W(); start = Ecs.Norm(value); } }
-        public double EndAngle { get => end; set { W(); end = Ecs.Norm(value); } }
+        public Point3d Center { get => center; }
+        public double Radius { get => radius; }
+        public double StartAngle { get => start; }
+        public double EndAngle { get => end; }
         internal double TotalAngle => Ecs.Norm(end - start);
-        public double Length => radius * TotalAngle;
         internal override List<Seg> Segs() => new List<Seg> { Seg.ArcOf(center, Ecs.Dir(normal, start) * radius, normal, TotalAngle) };
         internal override double DistToParam(double d) => start + d / radius;
         internal override double ParamToDist(double p) => (p - start) * radius;
@@ -299,9 +273,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal double radius;
         public Circle() { }
         public Circle(Point3d center, Vector3d normal, double radius) { this.center = center; this.normal = normal.GetNormal(); this.radius = radius; }
-        public Point3d Center { get => center; set { W(); center = value; } }
-        public Vector3d Normal { get => normal; set { W(); normal = value.GetNormal(); } }
-        public double Radius { get => radius; set { W(); radius = value; } }
         internal override bool IsClosed => true;
         internal override List<Seg> Segs() => new List<Seg> { Seg.ArcOf(center, Ecs.Ax(normal) * radius, normal, 2 * Math.PI) };
         internal override double DistToParam(double d) => d / radius;
@@ -376,10 +347,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Plan pl = new Plan();
         public Polyline() { }
         public int NumberOfVertices => pl.P.Count;
-        public new bool Closed { get => pl.Closed; set { W(); pl.Closed = value; } }
         public double Elevation { get => pl.Elevation; set { W(); pl.Elevation = value; } }
-        public Vector3d Normal { get => pl.Normal; set { W(); pl.Normal = value.GetNormal(); } }
-        public double Length => Total;
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
         {
             W();
@@ -398,17 +366,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal override void CopyState() { pl = pl.Copy(); }
     }
 
-    public enum Poly2dType { SimplePoly = 0, FitCurvePoly = 1, QuadSplinePoly = 2, CubicSplinePoly = 3 }
-    public enum Poly3dType { SimplePoly = 0, QuadSplinePoly = 1, CubicSplinePoly = 2 }
+    public enum Poly2dType { SimplePoly = 0 }
+    public enum Poly3dType { SimplePoly = 0 }
 
-    public sealed partial class DoubleCollection : IEnumerable
+    public sealed partial class DoubleCollection
     {
         internal readonly List<double> items = new List<double>();
         public DoubleCollection() { }
-        public int Add(double value) { items.Add(value); return items.Count - 1; }
-        public double this[int index] { get => items[index]; set => items[index] = value; }
+        public double this[int index] { get => items[index]; }
         public int Count => items.Count;
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     // 拟合/样条类型只记下, 按顶点间的直线段 (或凸度弧) 计算
@@ -425,10 +391,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             pl.Elevation = elevation;
             pl.Closed = closed;
         }
-        public new bool Closed { get => pl.Closed; set { W(); pl.Closed = value; } }
-        public double Elevation { get => pl.Elevation; set { W(); pl.Elevation = value; } }
-        public Vector3d Normal => pl.Normal;
-        public double Length => Total;
         internal override bool IsClosed => pl.Closed;
         internal override Point3d Vertex0 => pl.P.Count > 0 ? pl.W(0) : base.Vertex0;
         internal override List<Seg> Segs() => pl.Segs();
@@ -448,7 +410,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.closed = closed;
             foreach (Point3d p in vertices) pts.Add(p);
         }
-        public new bool Closed { get => closed; set { W(); closed = value; } }
         public double Length => Total;
         internal override bool IsClosed => closed;
         internal override Point3d Vertex0 => pts.Count > 0 ? pts[0] : base.Vertex0;

@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum DwgVersion { Current = 0, AC1032 = 33 }
+    public enum DwgVersion { Current = 0 }
 
     // 内存中的图形: 句柄 -> 对象; 文件格式见 DrawingFile.cs
     public sealed partial class Database : DisposableWrapper
@@ -88,7 +88,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public TransactionManager TransactionManager => tm ?? (tm = new TransactionManager(this));
-        public string Filename { get; internal set; } = "";
         public ObjectId Clayer { get; set; }
         public ObjectId Textstyle { get; set; }
         public bool TileMode { get; set; } = true;
@@ -223,12 +222,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected internal TransactionManager(Database database) { db = database; }
         public virtual Transaction StartTransaction() => new Transaction(db);
         public Transaction TopTransaction => db.transactions.Count == 0 ? null : db.transactions[db.transactions.Count - 1];
-        public void AddNewlyCreatedDBObject(DBObject obj, bool add)
-        {
-            Transaction t = TopTransaction;
-            if (t == null) throw Err.X("eNoActiveTransactions");
-            t.AddNewlyCreatedDBObject(obj, add);
-        }
     }
 
     // 事务结束时关闭所开对象; 未提交 (Abort 或 Dispose) 时, 其间加入图形的对象被撤回, 删除被恢复
@@ -242,8 +235,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private bool done;
 
         internal Transaction(Database database) { db = database; db.transactions.Add(this); }
-
-        public TransactionManager TransactionManager => db.TransactionManager;
 
         public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)

@@ -1,20 +1,12 @@
 // Stand-in for AutoCAD (Autodesk.AutoCAD.DatabaseServices): plain replacement so QUANORO builds and runs; not Autodesk's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public partial struct DBDictionaryEntry
-    {
-        public DBDictionaryEntry(string key, ObjectId value) { Key = key; Value = value; }
-        public string Key { get; }
-        public ObjectId Value { get; }
-    }
-
     // 键不分大小写; SetAt 把尚不在图形中的对象加进图形, 同键的旧对象被删除
-    public partial class DBDictionary : DBObject, IEnumerable
+    public partial class DBDictionary : DBObject
     {
         internal List<KeyValuePair<string, DBObject>> items = new List<KeyValuePair<string, DBObject>>();
         public DBDictionary() { }
@@ -45,25 +37,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return items[i].Value.ObjectId;
         }
 
-        public bool Contains(string entryName) => Find(entryName) >= 0;
-
-        public ObjectId Remove(string entryName)
-        {
-            W();
-            int i = Find(entryName);
-            if (i < 0) throw Err.X("eKeyNotFound");
-            DBObject o = items[i].Value;
-            items.RemoveAt(i);
-            return o.ObjectId;
-        }
-
-        public int Count => items.Count(p => !p.Value.erased);
-        public IEnumerator GetEnumerator() =>
-            items.Where(p => !p.Value.erased).Select(p => new DBDictionaryEntry(p.Key, p.Value.ObjectId)).ToList().GetEnumerator();
         internal override void CopyState() { items = new List<KeyValuePair<string, DBObject>>(); }
     }
 
-    public enum CellType { Unknown = 0, Bool = 1, Integer = 2, Short = 3, Double = 4, CharPtr = 5 }
+    public enum CellType { Unknown = 0, Double = 4, CharPtr = 5 }
 
     public partial class DataCell
     {
@@ -76,14 +53,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override string ToString() => value == null ? "" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    public partial class DataCellCollection : IEnumerable
+    public partial class DataCellCollection
     {
         internal readonly List<DataCell> list = new List<DataCell>();
         public DataCellCollection() { }
         public int Add(DataCell value) { list.Add(value); return list.Count - 1; }
         public int Count => list.Count;
-        public DataCell this[int index] => list[index];
-        public IEnumerator GetEnumerator() => list.GetEnumerator();
     }
 
     public partial class DataTable : DBObject
@@ -96,8 +71,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public string TableName { get => tableName; set { W(); tableName = value; } }
         public int NumRows => rows.Count;
-        public int NumColumns => colTypes.Count;
-        public string GetColumnNameAt(int index) => colNames[index];
         public DataCell GetCellAt(int row, int column) => rows[row][column];
 
         public void AppendColumn(CellType type, string colName)

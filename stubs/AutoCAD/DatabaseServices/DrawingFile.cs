@@ -47,13 +47,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SaveAs(string fileName, DwgVersion version)
         {
             using (var w = new StreamWriter(fileName, false, new UTF8Encoding(false))) DrawingFile.Write(this, w);
-            Filename = fileName;
         }
 
         public void ReadDwgFile(string fileName, FileShare fileSharing, bool allowCPConversion, string password)
         {
             using (var r = new StreamReader(fileName, Encoding.UTF8, true)) DrawingFile.Read(this, r, fileName);
-            Filename = fileName;
         }
     }
 

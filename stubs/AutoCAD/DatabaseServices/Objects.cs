@@ -10,7 +10,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
+    public enum OpenMode { ForRead = 0, ForWrite = 1 }
 
     // AutoCAD 报错时给出 ErrorStatus 名, 这里作为异常消息
     internal static class Err
@@ -36,7 +36,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal ObjectId(DBObject obj) { Obj = obj; }
         public static ObjectId Null => new ObjectId();
         public bool IsNull => Obj == null;
-        public bool IsValid => Obj != null && Obj.db != null;
         public bool IsErased => Obj != null && Obj.erased;
         public Handle Handle => Obj == null ? new Handle() : Obj.Handle;
         public Database Database => Obj?.db;
@@ -51,7 +50,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static bool operator !=(ObjectId a, ObjectId b) => a.Obj != b.Obj;
         public override bool Equals(object o) => o is ObjectId i && i.Obj == Obj;
         public override int GetHashCode() => Obj == null ? 0 : RuntimeHelpers.GetHashCode(Obj);
-        public override string ToString() => "(" + Handle + ")";
     }
 
     public abstract partial class DBObject : Drawable
@@ -68,7 +66,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle Handle => new Handle(handle);
         public ObjectId OwnerId => owner == null ? ObjectId.Null : owner.ObjectId;
         public Database Database => db;
-        public bool IsErased => erased;
         public bool IsWriteEnabled => write;
 
         internal void W() { if (!write) throw Err.X("eNotOpenForWrite"); }
@@ -79,7 +76,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             write = true;
             db?.TransactionManager.TopTransaction?.opened.Add(this);
         }
-        public void DowngradeOpen() { write = false; }
         public void Erase() { Erase(true); }
         public void Erase(bool erasing)
         {
@@ -154,8 +150,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             MaxPoint = new Point3d(Math.Max(MaxPoint.X, pt.X), Math.Max(MaxPoint.Y, pt.Y), Math.Max(MaxPoint.Z, pt.Z));
         }
         public void AddExtents(Extents3d src) { AddPoint(src.MinPoint); AddPoint(src.MaxPoint); }
-        public void TransformBy(Matrix3d mat) { this = Of(Corners(MinPoint, MaxPoint).Select(p => p.TransformBy(mat))); }
-        public override string ToString() => "(" + MinPoint + "," + MaxPoint + ")";
 
         internal static Extents3d Of(IEnumerable<Point3d> pts)
         {
@@ -178,10 +172,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly List<ObjectId> items = new List<ObjectId>();
         public ObjectIdCollection() { }
-        public ObjectIdCollection(ObjectId[] values) { items.AddRange(values); }
         public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
-        public int Count => items.Count;
-        public ObjectId this[int index] { get => items[index]; set => items[index] = value; }
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -195,7 +186,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
-    public enum DuplicateRecordCloning { Ignore = 1, Replace = 2, MangleName = 4 }
+    public enum DuplicateRecordCloning { Ignore = 1, Replace = 2 }
 
     public sealed partial class IdMapping
     {
@@ -208,7 +199,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public TypedValue(int typeCode, object value) { TypeCode = (short)typeCode; Value = value; }
         public short TypeCode { get; }
         public object Value { get; }
-        public override string ToString() => "(" + TypeCode + "," + Value + ")";
     }
 
     public sealed partial class ResultBuffer : DisposableWrapper, IEnumerable

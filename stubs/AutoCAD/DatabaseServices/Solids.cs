@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum BooleanOperationType { BoolUnite = 0, BoolIntersect = 1, BoolSubtract = 2 }
+    public enum BooleanOperationType { BoolUnite = 0, BoolIntersect = 1 }
 
     // 记录 + 局部包围盒 (min, max) + 累计变换
     internal sealed class Body
@@ -49,13 +49,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             body.Set(Body.F("Frustum", height, xRadius, yRadius, topXRadius), new Point3d(-rx, -ry, -height / 2), new Point3d(rx, ry, height / 2));
         }
 
-        public void CreateBox(double lengthAlongX, double lengthAlongY, double lengthAlongZ)
-        {
-            W();
-            Vector3d h = new Vector3d(lengthAlongX, lengthAlongY, lengthAlongZ) / 2;
-            body.Set(Body.F("Box", lengthAlongX, lengthAlongY, lengthAlongZ), Point3d.Origin - h, Point3d.Origin + h);
-        }
-
         // 包围盒 = 路径范围向外扩截面半径
         public void ExtrudeAlongPath(Region region, Curve path, double taperAngle)
         {
@@ -67,7 +60,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 p.MinPoint - v, p.MaxPoint + v);
         }
 
-        // 并: 盒取并, 另一实体变空; 交: 盒取交; 差: 盒不变
+        // 并: 盒取并, 另一实体变空; 交: 盒取交
         public void BooleanOperation(BooleanOperationType operation, Solid3d solid)
         {
             W();

@@ -18,7 +18,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId this[string key] => (Find(key) ?? throw Err.X("eKeyNotFound")).ObjectId;
         public bool Has(string key) => Find(key) != null;
-        public bool Has(ObjectId id) => id.Obj is SymbolTableRecord r && !r.erased && r.owner == this;
 
         public ObjectId Add(SymbolTableRecord value)
         {
@@ -62,10 +61,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public BlockTableRecord() { }
 
         public Point3d Origin { get => origin; set { W(); origin = value; } }
-        public bool HasAttributeDefinitions => ents.Any(e => !e.erased && e is AttributeDefinition);
-        private bool IsLayout => string.Equals(name, ModelSpace, StringComparison.OrdinalIgnoreCase)
-            || name.StartsWith(PaperSpace, StringComparison.OrdinalIgnoreCase);
-        public bool IsAnonymous => name.StartsWith("*") && !IsLayout;
 
         public ObjectId AppendEntity(Entity entity)
         {
@@ -96,7 +91,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Color Color { get => color; set { W(); color = value; } }
         public ObjectId LinetypeObjectId { get => ltype; set { W(); ltype = value; } }
         public bool IsOff { get => off; set { W(); off = value; } }
-        public bool IsFrozen { get => frozen; set { W(); frozen = value; } }
         internal override void Remap(Func<ObjectId, ObjectId> map) { ltype = map(ltype); }
     }
 
@@ -105,10 +99,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal string fileName = "", bigFont = "";
         internal double textSize, xScale = 1;
         public TextStyleTableRecord() { }
-        public string FileName { get => fileName; set { W(); fileName = value; } }
         public string BigFontFileName { get => bigFont; set { W(); bigFont = value; } }
-        public double TextSize { get => textSize; set { W(); textSize = value; } }
-        public double XScale { get => xScale; set { W(); xScale = value; } }
     }
 
     public sealed partial class LinetypeTableRecord : SymbolTableRecord
@@ -128,7 +119,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point2d CenterPoint { get; set; }
         public double Height { get; set; }
         public double Width { get; set; }
-        public Point3d Target { get; set; }
-        public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
+        public Point3d Target { get; }
     }
 }

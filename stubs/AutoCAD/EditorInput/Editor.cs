@@ -17,7 +17,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
         internal Editor(Document document) { this.document = document; }
 
-        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
+        public Matrix3d CurrentUserCoordinateSystem { get; } = Matrix3d.Identity;
 
         public void WriteMessage(string message) { Console.Write(message); }
 
@@ -44,8 +44,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         public PromptDoubleResult GetDouble(PromptDoubleOptions options) => Number(options);
-
-        public PromptDoubleResult GetDistance(PromptDistanceOptions options) => Number(options);
 
         private static PromptDoubleResult Number(PromptOptions options)
         {
@@ -86,7 +84,7 @@ namespace Autodesk.AutoCAD.EditorInput
             return new PromptResult(status, status == PromptStatus.OK ? text : null);
         }
 
-        // 实体按句柄 (十六进制) 输入; 拾取点取实体上的一点
+        // 实体按句柄 (十六进制) 输入
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
             string text;
@@ -97,10 +95,9 @@ namespace Autodesk.AutoCAD.EditorInput
                 Console.WriteLine(options.rejectMessage);
                 entity = null;
             }
-            if (status != PromptStatus.OK) return new PromptEntityResult(status, KeywordOf(status, text), ObjectId.Null, Point3d.Origin);
-            if (entity == null) return new PromptEntityResult(PromptStatus.Error, null, ObjectId.Null, Point3d.Origin);
-            Curve curve = entity as Curve;
-            return new PromptEntityResult(PromptStatus.OK, null, entity.ObjectId, curve != null ? curve.StartPoint : entity.GeometricExtents.MinPoint);
+            if (status != PromptStatus.OK) return new PromptEntityResult(status, KeywordOf(status, text), ObjectId.Null);
+            if (entity == null) return new PromptEntityResult(PromptStatus.Error, null, ObjectId.Null);
+            return new PromptEntityResult(PromptStatus.OK, null, entity.ObjectId);
         }
 
         public PromptSelectionResult GetSelection() => GetSelection(new PromptSelectionOptions());

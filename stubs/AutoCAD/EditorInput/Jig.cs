@@ -46,8 +46,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         private T Keep<T>(T result) where T : PromptResult { Last = result; return result; }
 
-        public PromptPointResult AcquirePoint(string message) => AcquirePoint(new JigPromptPointOptions(message));
-
         public PromptPointResult AcquirePoint(JigPromptPointOptions options)
         {
             string text;
@@ -68,13 +66,6 @@ namespace Autodesk.AutoCAD.EditorInput
             PromptStatus status = Input.Read(options.Message, options.Keywords, out text);
             if (status == PromptStatus.OK && !Input.TryNumber(text, out value)) status = PromptStatus.Error;
             return Keep(new PromptDoubleResult(status, status == PromptStatus.Keyword ? text : null, value * scale));
-        }
-
-        public PromptResult AcquireString(JigPromptStringOptions options)
-        {
-            string text;
-            PromptStatus status = Input.Read(options.Message, options.Keywords, out text);
-            return Keep(new PromptResult(status, text));
         }
     }
 
@@ -123,13 +114,11 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public sealed partial class JigPromptDistanceOptions : JigPromptGeometryOptions
     {
-        public JigPromptDistanceOptions() { }
         public JigPromptDistanceOptions(string message) : base(message) { }
     }
 
     public sealed partial class JigPromptStringOptions : JigPromptOptions
     {
         public JigPromptStringOptions() { }
-        public JigPromptStringOptions(string message) : base(message) { }
     }
 }

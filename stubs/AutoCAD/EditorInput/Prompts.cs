@@ -76,7 +76,6 @@ namespace Autodesk.AutoCAD.EditorInput
     public sealed partial class PromptPointOptions : PromptOptions
     {
         public PromptPointOptions(string message) : base(message) { }
-        public bool AllowNone { get; set; }
         public bool UseBasePoint { get; set; }
         public Point3d BasePoint { get; set; }
     }
@@ -88,7 +87,6 @@ namespace Autodesk.AutoCAD.EditorInput
         internal string rejectMessage;
 
         public PromptEntityOptions(string message) : base(message) { }
-        public bool AllowNone { get; set; }
         public void SetRejectMessage(string message) { rejectMessage = message; }
         public void AddAllowedClass(Type type, bool exactMatch) { allowed.Add(type); exact.Add(exactMatch); }
 
@@ -104,11 +102,6 @@ namespace Autodesk.AutoCAD.EditorInput
     public sealed partial class PromptDoubleOptions : PromptOptions
     {
         public PromptDoubleOptions(string message) : base(message) { }
-    }
-
-    public sealed partial class PromptDistanceOptions : PromptOptions
-    {
-        public PromptDistanceOptions(string message) : base(message) { }
     }
 
     public sealed partial class PromptIntegerOptions : PromptOptions
@@ -163,13 +156,11 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public sealed partial class PromptEntityResult : PromptResult
     {
-        internal PromptEntityResult(PromptStatus status, string stringResult, ObjectId id, Point3d picked) : base(status, stringResult)
+        internal PromptEntityResult(PromptStatus status, string stringResult, ObjectId id) : base(status, stringResult)
         {
             ObjectId = id;
-            PickedPoint = picked;
         }
         public ObjectId ObjectId { get; }
-        public Point3d PickedPoint { get; }
     }
 
     public sealed partial class PromptSelectionResult

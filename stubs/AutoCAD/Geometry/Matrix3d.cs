@@ -40,19 +40,7 @@ namespace Autodesk.AutoCAD.Geometry
             return new Matrix3d(r);
         }
 
-        // 把 from 坐标系映射到 to 坐标系
-        public static Matrix3d AlignCoordinateSystem(Point3d fromOrigin, Vector3d fromXAxis, Vector3d fromYAxis, Vector3d fromZAxis,
-            Point3d toOrigin, Vector3d toXAxis, Vector3d toYAxis, Vector3d toZAxis) =>
-            Frame(toOrigin, toXAxis, toYAxis, toZAxis) * Frame(fromOrigin, fromXAxis, fromYAxis, fromZAxis).Inverse();
-
-        private static Matrix3d Frame(Point3d o, Vector3d x, Vector3d y, Vector3d z) =>
-            new Matrix3d(new double[] { x.X, y.X, z.X, o.X, x.Y, y.Y, z.Y, o.Y, x.Z, y.Z, z.Z, o.Z, 0, 0, 0, 1 });
-
         public Vector3d Translation => new Vector3d(this[0, 3], this[1, 3], this[2, 3]);
-
-        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(new Point3d(this[0, 3], this[1, 3], this[2, 3]),
-            new Vector3d(this[0, 0], this[1, 0], this[2, 0]), new Vector3d(this[0, 1], this[1, 1], this[2, 1]),
-            new Vector3d(this[0, 2], this[1, 2], this[2, 2]));
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {
@@ -65,7 +53,6 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         public Matrix3d PostMultiplyBy(Matrix3d rightSide) => this * rightSide;
-        public Matrix3d PreMultiplyBy(Matrix3d leftSide) => leftSide * this;
 
         // Gauss-Jordan, 列主元
         public Matrix3d Inverse()
@@ -101,17 +88,5 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         public override int GetHashCode() => Hash.Of(ToArray());
-    }
-
-    public partial struct CoordinateSystem3d
-    {
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
-            : this(origin, xAxis, yAxis, xAxis.CrossProduct(yAxis)) { }
-        internal CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis)
-        { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = zAxis; }
-        public Point3d Origin { get; }
-        public Vector3d Xaxis { get; }
-        public Vector3d Yaxis { get; }
-        public Vector3d Zaxis { get; }
     }
 }

@@ -22,7 +22,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector2d GetVectorTo(Point2d p) => new Vector2d(p.X - X, p.Y - Y);
         public double DistanceTo(Point2d p) => GetVectorTo(p).Length;
         public static Vector2d operator -(Point2d a, Point2d b) => b.GetVectorTo(a);
-        public static Point2d operator -(Point2d a, Vector2d v) => new Point2d(a.X - v.X, a.Y - v.Y);
         public static bool operator ==(Point2d a, Point2d b) => a.DistanceTo(b) <= Tolerance.Global.EqualPoint;
         public static bool operator !=(Point2d a, Point2d b) => !(a == b);
         public override bool Equals(object o) => o is Point2d p && X.Equals(p.X) && Y.Equals(p.Y);
@@ -36,7 +35,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public double Length => Math.Sqrt(X * X + Y * Y);
         public double Angle { get { double a = Math.Atan2(Y, X); return a < 0 ? a + 2 * Math.PI : a; } }
-        public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.X + b.X, a.Y + b.Y);
         public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
         public static bool operator ==(Vector2d a, Vector2d b) => (a - b).Length <= Tolerance.Global.EqualVector;
         public static bool operator !=(Vector2d a, Vector2d b) => !(a == b);
@@ -90,23 +88,14 @@ namespace Autodesk.AutoCAD.Geometry
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
         public bool IsZeroLength() => Length <= Tolerance.Global.EqualVector;
         public Vector3d GetNormal() => IsZeroLength() ? this : this / Length;
-        public Vector3d Negate() => -this;
         public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
-        public double GetAngleTo(Vector3d v) => Math.Atan2(CrossProduct(v).Length, DotProduct(v));
-        // 绕 refAxis 逆时针量取, 0..2π
-        public double GetAngleTo(Vector3d v, Vector3d refAxis)
-        {
-            double a = GetAngleTo(v);
-            return CrossProduct(v).DotProduct(refAxis) < 0 ? 2 * Math.PI - a : a;
-        }
         public Vector3d TransformBy(Matrix3d m) => new Vector3d(m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z,
             m[1, 0] * X + m[1, 1] * Y + m[1, 2] * Z, m[2, 0] * X + m[2, 1] * Y + m[2, 2] * Z);
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
         public static Vector3d operator *(Vector3d a, double s) => new Vector3d(a.X * s, a.Y * s, a.Z * s);
-        public static Vector3d operator *(double s, Vector3d a) => a * s;
         public static Vector3d operator /(Vector3d a, double s) => new Vector3d(a.X / s, a.Y / s, a.Z / s);
     }
 
@@ -119,9 +108,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Point3d this[int i] { get => items[i]; set => items[i] = value; }
         public int Add(Point3d p) { items.Add(p); return items.Count - 1; }
         public void Insert(int i, Point3d p) => items.Insert(i, p);
-        public void RemoveAt(int i) => items.RemoveAt(i);
-        public void Clear() => items.Clear();
-        public bool Contains(Point3d p) => items.Contains(p);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
