@@ -8,27 +8,13 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using QUANORO.Common;
 using Xunit;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
     /// <summary>Issue 3: QUANORO.Draw and the jobs that stand on it.</summary>
     public class DrawTests
     {
-        // Model-space entities of the active drawing, opened for read.
-        private static List<Entity> ModelSpace(Database db = null)
-        {
-            db = db ?? Application.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<Entity> ents = new List<Entity>();
-                foreach (ObjectId id in ms) ents.Add((Entity)tr.GetObject(id, OpenMode.ForRead));
-                tr.Commit();
-                return ents;
-            }
-        }
-
         private static T Open<T>(ObjectId id) where T : DBObject
         {
             using (Transaction tr = id.Database.TransactionManager.StartTransaction())
@@ -37,11 +23,6 @@ namespace QUANORO.Tests
                 tr.Commit();
                 return obj;
             }
-        }
-
-        private static void AssertPoint(Point3d expected, Point3d actual, double tol = 1e-6)
-        {
-            Assert.True(expected.DistanceTo(actual) < tol, "expected " + expected + ", got " + actual);
         }
 
         [Fact]

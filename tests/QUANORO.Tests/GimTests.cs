@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using GIM.Project;
 using Xunit;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
@@ -109,24 +110,6 @@ ARM = 5,6";
             return pkg;
         }
 
-        static List<Entity> ModelSpace(Document doc)
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<Entity> ents = new List<Entity>();
-                foreach (ObjectId id in ms) ents.Add((Entity)tr.GetObject(id, OpenMode.ForRead));
-                tr.Commit();
-                return ents;
-            }
-        }
-
-        static void Near(Point3d expected, Point3d actual)
-        {
-            Assert.True(expected.DistanceTo(actual) < 1e-3, "expected " + expected + ", got " + actual);
-        }
-
         // GIMModel is internal to QUANORO.
         static void GimModel(string method, params object[] args)
         {
@@ -138,8 +121,8 @@ ARM = 5,6";
 
         static void Box(Entity e, Point3d min, Point3d max)
         {
-            Near(min, e.GeometricExtents.MinPoint);
-            Near(max, e.GeometricExtents.MaxPoint);
+            AssertPoint(min, e.GeometricExtents.MinPoint, 1e-3);
+            AssertPoint(max, e.GeometricExtents.MaxPoint, 1e-3);
         }
 
         [Fact]
@@ -148,7 +131,7 @@ ARM = 5,6";
             Document doc = Drawing.Fresh();
             new GIMParser(Package());
 
-            List<Entity> ents = ModelSpace(doc);
+            List<Entity> ents = ModelSpace(doc.Database);
             var towers = ents.OfType<BlockReference>().Where(r => r.Name == "zm.mod30000").ToList();
             var strings = ents.OfType<BlockReference>().Where(r => r.Name == "ins.stl").ToList();
             var piles = ents.OfType<BlockReference>().Where(r => r.Name.StartsWith("灌注桩单桩基础")).ToList();
@@ -165,8 +148,8 @@ ARM = 5,6";
             Box(piles[0], T1 + new Vector3d(-0.8, -0.8, -7.5), T1 + new Vector3d(0.8, 0.8, 0));
             Box(piles[1], T2 + new Vector3d(-0.8, -0.8, -7.5), T2 + new Vector3d(0.8, 0.8, 0));
             Polyline3d wire = ents.OfType<Polyline3d>().Single();
-            Near(T1 + new Vector3d(3, 0, 28), wire.StartPoint);
-            Near(T2 + new Vector3d(0, 3, 28), wire.EndPoint);
+            AssertPoint(T1 + new Vector3d(3, 0, 28), wire.StartPoint, 1e-3);
+            AssertPoint(T2 + new Vector3d(0, 3, 28), wire.EndPoint, 1e-3);
         }
 
         [Fact]
@@ -202,7 +185,7 @@ ARM = 5,6";
             }
 
             // Without a position InsertSTL turns the result -90° about Z (bearing 0).
-            var refs = ModelSpace(doc).OfType<BlockReference>().ToList();
+            var refs = ModelSpace(doc.Database).OfType<BlockReference>().ToList();
             Assert.Equal(2, refs.Count);
             for (int i = 0; i < 2; i++)
             {
@@ -221,7 +204,7 @@ ARM = 5,6";
             Document doc = Drawing.Fresh();
             // s.fam -> s.dev (DEV) -> ins.dev, turned over -> ins.phm (PHM) -> ins.stl (MOD).
             GimModel("InsertDevice", new TowerDevice(Path.Combine(pkg, "CBM", "sd.cbm")), new BLHA("30,114,100,90"));
-            Box(ModelSpace(doc).OfType<BlockReference>().Single(), T1 + new Vector3d(0, 0, -2), T1 + new Vector3d(0.1, 0, 0));
+            Box(ModelSpace(doc.Database).OfType<BlockReference>().Single(), T1 + new Vector3d(0, 0, -2), T1 + new Vector3d(0.1, 0, 0));
         }
 
         [Fact]
@@ -267,7 +250,7 @@ ARM = 5,6";
             // "插入到CAD" at the typed point 10,20,0.
             typeof(Tower.FmTower).GetMethod("btnInsertTower_Click", Hidden).Invoke(fm, new object[] { null, EventArgs.Empty });
 
-            BlockReference tower = ModelSpace(doc).OfType<BlockReference>().Single();
+            BlockReference tower = ModelSpace(doc.Database).OfType<BlockReference>().Single();
             // 24 m: head B1 only (two members), leg L24 and its sub-leg S1, whose foot is at 7 m.
             Box(tower, new Point3d(10, 20, 7), new Point3d(13, 20, 36));
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())

@@ -9,6 +9,7 @@ using QUANORO.ChangePhase.Forms;
 using QUANORO.Forms;
 using Xunit;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
@@ -64,22 +65,7 @@ namespace QUANORO.Tests
             fm.Close();
         }
 
-        static List<T> All<T>() where T : Entity
-        {
-            Database db = AcApp.DocumentManager.MdiActiveDocument.Database;
-            List<T> found = new List<T>();
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
-                {
-                    T e = tr.GetObject(id, OpenMode.ForRead) as T;
-                    if (e != null) found.Add(e);
-                }
-                tr.Commit();
-            }
-            return found;
-        }
+        static List<T> All<T>() where T : Entity => ModelSpace().OfType<T>().ToList();
 
         /// <summary>The towers as a typed selection (handles in drawing order).</summary>
         static string Towers() => string.Join(" ", All<BlockReference>().Select(b => b.Handle.ToString()));

@@ -12,6 +12,7 @@ using QUANORO.Common;
 using QUANORO.InString;
 using RevitLiang.Base;
 using Xunit;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
@@ -20,18 +21,6 @@ namespace QUANORO.Tests
     public class JobsTests
     {
         static readonly Assembly Q = typeof(Base).Assembly;
-
-        static List<Entity> ModelSpace(Database db)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                List<Entity> ents = ((BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead)).Cast<ObjectId>()
-                    .Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
-                tr.Commit();
-                return ents;
-            }
-        }
 
         // The first cell of an entity's "参数表", read as NewCMD gap-sphere reads it.
         static DataTable Params(Entity e)
@@ -43,11 +32,6 @@ namespace QUANORO.Tests
                 tr.Commit();
                 return table;
             }
-        }
-
-        static void Near(Point3d expected, Point3d actual, double tol = 1e-6)
-        {
-            Assert.True(expected.DistanceTo(actual) < tol, "expected " + expected + ", got " + actual);
         }
 
         static string TempDir()
@@ -77,19 +61,19 @@ namespace QUANORO.Tests
             // Arm: 1200 along the pair (cos = (1500-300)/2000), 1600 down, then swung out by asin(500/2000)
             // about pt1→pt2 so the fitting bottoms (1600+400 below) lie 6000 apart.
             double cosA = Math.Sqrt(15) / 4;
-            Near(new Point3d(1200, -400, -1600 * cosA), lines.Single(l => l.StartPoint.DistanceTo(Point3d.Origin) < 1e-6).EndPoint);
+            AssertPoint(new Point3d(1200, -400, -1600 * cosA), lines.Single(l => l.StartPoint.DistanceTo(Point3d.Origin) < 1e-6).EndPoint);
             foreach (Point3d hang in new[] { new Point3d(3000, 0, 0), new Point3d(0, 5000, 0), new Point3d(3000, 5000, 0) })
                 Assert.Equal(2000, lines.Single(l => l.StartPoint.DistanceTo(hang) < 1e-6).Length, 6);
-            Near(new Point3d(1500, -500, -2000 * cosA), lines.Single(l => l.StartPoint.DistanceTo(new Point3d(1500, -400, -1600 * cosA)) < 1e-6).EndPoint);
+            AssertPoint(new Point3d(1500, -500, -2000 * cosA), lines.Single(l => l.StartPoint.DistanceTo(new Point3d(1500, -400, -1600 * cosA)) < 1e-6).EndPoint);
             Assert.Contains(lines, l => l.EndPoint.DistanceTo(new Point3d(1500, 5500, -2000 * cosA)) < 1e-6);
             // The spacer stands at the tube end, (8000-6000)/2 past the small-side fitting.
             Line spacer = lines.Single(l => Math.Abs(l.StartPoint.Y + 1500) < 1e-6);
-            Near(new Point3d(1500, -1500, -2000 * cosA - 200), spacer.StartPoint);
-            Near(new Point3d(1500, -1500, -2000 * cosA + 200), spacer.EndPoint);
+            AssertPoint(new Point3d(1500, -1500, -2000 * cosA - 200), spacer.StartPoint);
+            AssertPoint(new Point3d(1500, -1500, -2000 * cosA + 200), spacer.EndPoint);
             // A ring centres 500 down the arm from its hanging point, and carries the "类型" tag gap-sphere reads.
             Vector3d sum = new Vector3d();
             for (int i = 0; i < 36; i++) sum += rings[0].GetPointAtParameter(i).GetAsVector();
-            Near(Point3d.Origin + new Vector3d(1200, -400, -1600 * cosA) / 4, Point3d.Origin + sum / 36);
+            AssertPoint(Point3d.Origin + new Vector3d(1200, -400, -1600 * cosA) / 4, Point3d.Origin + sum / 36);
             Assert.All(rings, r => Assert.Equal("类型", Params(r).GetCellAt(0, 0).Value.ToString()));
         }
 
@@ -222,15 +206,15 @@ namespace QUANORO.Tests
             object solid = Activator.CreateInstance(Q.GetType("QUANORO.Common.ChuanSolid"), "SOLID0 = ins.stl", "SOLIDMAT0 = 0,1,0,0,-1,0,0,0,0,0,1,0,5,6,7,1");
             Assert.Equal("ins.stl", solid.GetType().GetProperty("Name").GetValue(solid));
             Matrix3d m = (Matrix3d)solid.GetType().GetProperty("Matrix3d").GetValue(solid);
-            Near(new Point3d(5, 7, 7), new Point3d(1, 0, 0).TransformBy(m));
-            Near(new Point3d(4, 6, 8), new Point3d(0, 1, 1).TransformBy(m));
+            AssertPoint(new Point3d(5, 7, 7), new Point3d(1, 0, 0).TransformBy(m));
+            AssertPoint(new Point3d(4, 6, 8), new Point3d(0, 1, 1).TransformBy(m));
 
             object s = Activator.CreateInstance(Q.GetType("QUANORO.Common.SharpSTL"), stl);
             Assert.Equal("ins", s.GetType().GetProperty("Name").GetValue(s));
             List<Common.Triangle> tris = (List<Common.Triangle>)s.GetType().GetProperty("Triangles").GetValue(s);
             Assert.Equal(2, tris.Count);
-            Near(new Point3d(1, 0, 0), tris[0].Vertex2);
-            Near(new Point3d(1, 2, 0.5), tris[1].Vertex2);
+            AssertPoint(new Point3d(1, 0, 0), tris[0].Vertex2);
+            AssertPoint(new Point3d(1, 2, 0.5), tris[1].Vertex2);
             Assert.Equal(tris[0].Vertex2, tris[1].Vertex1);
             Assert.Equal(7, tris[1].Attributes);
 
@@ -259,8 +243,8 @@ namespace QUANORO.Tests
             Polyline3d under = new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(new[] { new Point3d(5, -5, 0), new Point3d(5, 5, 0) }), false);
             Point3d p1 = Point3d.Origin, p2 = Point3d.Origin;
             Assert.Equal(10, Base.MinDistance(over, under, ref p1, ref p2), 6);
-            Near(new Point3d(5, 0, 10), p1);
-            Near(new Point3d(5, 0, 0), p2);
+            AssertPoint(new Point3d(5, 0, 10), p1);
+            AssertPoint(new Point3d(5, 0, 0), p2);
         }
 
         [Fact]
@@ -271,8 +255,8 @@ namespace QUANORO.Tests
             // As xlx-distance passes them: the label runs from p1 to p2.
             Point3d p1 = Point3d.Origin, p2 = Point3d.Origin;
             Assert.Equal(1, Base.MinDistance(w1, w2, ref p1, ref p2), 6);
-            Near(new Point3d(0, 0, 5), p1);
-            Near(new Point3d(0, 1, 5), p2);
+            AssertPoint(new Point3d(0, 0, 5), p1);
+            AssertPoint(new Point3d(0, 1, 5), p2);
         }
 
         [Fact]
@@ -281,13 +265,13 @@ namespace QUANORO.Tests
             Polyline3d pl = new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(new[] { new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 10, 0) }), false);
             Point3d foot = Point3d.Origin;
             Assert.Equal(3, Base.MinDistance(new Point3d(13, 5, 0), pl, ref foot), 9);
-            Near(new Point3d(10, 5, 0), foot);
+            AssertPoint(new Point3d(10, 5, 0), foot);
             Line line = new Line(Point3d.Origin, new Point3d(10, 0, 0));
             Assert.Equal(5, Base.MinDistance(new Point3d(4, 0, 5), line, ref foot), 9);
-            Near(new Point3d(4, 0, 0), foot);
+            AssertPoint(new Point3d(4, 0, 0), foot);
             // Not extended past its end.
             Assert.Equal(5, Base.MinDistance(new Point3d(13, 4, 0), line, ref foot), 9);
-            Near(new Point3d(10, 0, 0), foot);
+            AssertPoint(new Point3d(10, 0, 0), foot);
         }
 
         [Fact]
@@ -389,8 +373,8 @@ namespace QUANORO.Tests
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
                 Line line = (Line)tr.GetObject(((BlockTableRecord)tr.GetObject(xx, OpenMode.ForRead)).Cast<ObjectId>().Single(), OpenMode.ForRead);
-                Near(new Point3d(0, 0, 1), line.StartPoint);
-                Near(new Point3d(3, 0, 2), line.EndPoint);
+                AssertPoint(new Point3d(0, 0, 1), line.StartPoint);
+                AssertPoint(new Point3d(3, 0, 2), line.EndPoint);
                 tr.Commit();
             }
         }

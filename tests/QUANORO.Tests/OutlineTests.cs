@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
@@ -21,16 +22,7 @@ namespace QUANORO.Tests
             Assert.Equal(boxes.Length, values.Length);
             for (int i = 0; i < values.Length; i++) boxes[i].Text = values[i];
             typeof(TowerOutlineForm).GetMethod("btnDraw_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-            Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<Entity> ents = new List<Entity>();
-                foreach (ObjectId id in ms) ents.Add((Entity)tr.GetObject(id, OpenMode.ForRead));
-                tr.Commit();
-                return ents;
-            }
+            return ModelSpace();
         }
 
         // The outline is one polyline whose vertices are xy (x,y pairs) moved to the picked point 10,20.

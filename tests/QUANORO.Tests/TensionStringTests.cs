@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using QUANORO.InString;
 using Xunit;
+using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
@@ -19,21 +20,7 @@ namespace QUANORO.Tests
         {
             foreach (string kv in keyValues) form.Controls["txt" + kv.Split('=')[0]].Text = kv.Split('=')[1];
             typeof(FmTensionString).GetMethod("btnDraw_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-            Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<Line> lines = new List<Line>();
-                foreach (ObjectId id in ms) lines.Add((Line)tr.GetObject(id, OpenMode.ForRead));
-                tr.Commit();
-                return lines;
-            }
-        }
-
-        private static void AssertPoint(Point3d expected, Point3d actual)
-        {
-            Assert.True(expected.DistanceTo(actual) < 1e-6, "expected " + expected + ", got " + actual);
+            return ModelSpace().Cast<Line>().ToList();
         }
 
         [Fact]
