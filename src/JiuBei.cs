@@ -23,37 +23,24 @@ namespace QUANORO
     }
 
     /// <summary>
-    /// 塔型轮廓对话框(JiuBei、MaoTou、GanZi、MG)的公共部分，做法同 SZ：每个尺寸一个文本框(名为 "txt"+键)，
-    /// 数值记在 xlx.ini 的本塔型节中；“确定”在原点画出轮廓，交给 MoveRotateScaleJig 放置，然后关闭。
+    /// 塔型轮廓对话框(JiuBei、MaoTou、GanZi、MG)的公共部分，做法同 SZ：每个尺寸一个文本框(见 IniForm)，
+    /// “确定”在原点画出轮廓，交给 MoveRotateScaleJig 放置，然后关闭。
     /// </summary>
-    public abstract class TowerOutlineForm : Form
+    public abstract class TowerOutlineForm : IniForm
     {
-        private readonly string section;
-        private readonly string[] keys;
-        private readonly TextBox[] boxes;
-
         /// <param name="fields">"键:说明"，键即 INI 键名</param>
-        protected TowerOutlineForm(string title, string section, params string[] fields)
+        protected TowerOutlineForm(string title, string section, params string[] fields) : base(section)
         {
-            this.section = section;
-            keys = new string[fields.Length];
-            boxes = new TextBox[fields.Length];
-            for (int i = 0; i < fields.Length; i++)
+            foreach (string field in fields)
             {
-                string[] f = fields[i].Split(':');
-                keys[i] = f[0];
-                Controls.Add(new Label { Text = f[1] + " " + f[0], AutoSize = true, Location = new Point(12, 15 + 27 * i) });
-                boxes[i] = new TextBox { Name = "txt" + f[0], Location = new Point(130, 12 + 27 * i), Size = new Size(60, 21) };
-                Controls.Add(boxes[i]);
-                Controls.Add(new Label { Text = "m", AutoSize = true, Location = new Point(195, 15 + 27 * i) });
+                string[] f = field.Split(':');
+                AddBox(f[0], f[1] + " " + f[0], "m");
             }
             Button btnDraw = new Button { Text = "确定", Location = new Point(70, 20 + 27 * fields.Length), Size = new Size(75, 23) };
             btnDraw.Click += btnDraw_Click;
             Controls.Add(btnDraw);
             ClientSize = new Size(225, 55 + 27 * fields.Length);
             Text = title;
-            Load += Outline_Load;
-            FormClosed += Outline_FormClosed;
         }
 
         /// <summary>在 o 处画出轮廓，v 为各文本框的值(与构造时的顺序相同)。</summary>
@@ -62,13 +49,13 @@ namespace QUANORO
         private void btnDraw_Click(object sender, EventArgs e)
         {
             Autodesk.AutoCAD.ApplicationServices.Document doc = ACAD.DocumentManager.MdiActiveDocument;
-            double[] v = new double[boxes.Length];
-            for (int i = 0; i < boxes.Length; i++)
+            double[] v = new double[Boxes.Count];
+            for (int i = 0; i < Boxes.Count; i++)
             {
                 // 空的或非数值的框：什么都不画，对话框不关
-                if (!double.TryParse(boxes[i].Text, out v[i]))
+                if (!double.TryParse(Boxes[i].Text, out v[i]))
                 {
-                    doc.Editor.WriteMessage("\n" + keys[i] + " 不是数值\n");
+                    doc.Editor.WriteMessage("\n" + Boxes[i].Tag + " 不是数值\n");
                     return;
                 }
             }
@@ -79,28 +66,6 @@ namespace QUANORO
                 doc.Editor.WriteMessage(MoveRotateScaleJig.Jig(Point3d.Origin, id) ? "\nSuccess\n" : "\nFailure\n");
             }
             DialogResult = DialogResult.OK;
-        }
-
-        private void Outline_Load(object sender, EventArgs e)
-        {
-            try
-            {
-                for (int i = 0; i < boxes.Length; i++) boxes[i].Text = INI.Read(section, keys[i], "", Common.Base.IniPath);
-            }
-            catch
-            {
-            }
-        }
-
-        private void Outline_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            try
-            {
-                for (int i = 0; i < boxes.Length; i++) INI.Write(section, keys[i], boxes[i].Text, Common.Base.IniPath);
-            }
-            catch
-            {
-            }
         }
     }
 }

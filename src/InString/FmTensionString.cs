@@ -15,41 +15,24 @@ namespace QUANORO.InString
     /// Dialog that draws a tension string (耐张串) as 3D lines in model space, from the tower's
     /// hanging point toward a picked point in the span; inputs persist in the INI file like FmJumper's.
     /// </summary>
-    public class FmTensionString : System.Windows.Forms.Form
+    public class FmTensionString : IniForm
     {
-        private const string Section = "耐张串";
         private readonly TextBox txtUpL, txtDownL, txtSplitNum, txtSplitSpace, txtInsulatorL, txtArmNum, txtArmSpace;
 
-        public FmTensionString()
+        public FmTensionString() : base("耐张串")
         {
-            txtUpL = Box("上金具长", 0);
-            txtInsulatorL = Box("绝缘子串长", 1);
-            txtArmNum = Box("联数", 2);
-            txtArmSpace = Box("联间距", 3);
-            txtDownL = Box("下金具长", 4);
-            txtSplitNum = Box("分裂数", 5);
-            txtSplitSpace = Box("分裂间距", 6);
+            txtUpL = AddBox("上金具长", "上金具长", null);
+            txtInsulatorL = AddBox("绝缘子串长", "绝缘子串长", null);
+            txtArmNum = AddBox("联数", "联数", null);
+            txtArmSpace = AddBox("联间距", "联间距", null);
+            txtDownL = AddBox("下金具长", "下金具长", null);
+            txtSplitNum = AddBox("分裂数", "分裂数", null);
+            txtSplitSpace = AddBox("分裂间距", "分裂间距", null);
             Button btnDraw = new Button { Name = "btnDraw", Text = "绘制", Location = new Point(70, 205), Size = new Size(75, 23) };
             btnDraw.Click += btnDraw_Click;
             Controls.Add(btnDraw);
-            ClientSize = new Size(215, 240);
+            ClientSize = new Size(225, 240);
             Text = "耐张串";
-            Load += FmTensionString_Load;
-            FormClosed += FmTensionString_FormClosed;
-        }
-
-        // One row: label, then a text box named "txt" + the INI key.
-        private TextBox Box(string key, int row)
-        {
-            Controls.Add(new Label { Text = key, AutoSize = true, Location = new Point(12, 15 + 27 * row) });
-            TextBox box = new TextBox { Name = "txt" + key, Tag = key, Location = new Point(100, 12 + 27 * row), Size = new Size(100, 21) };
-            Controls.Add(box);
-            return box;
-        }
-
-        private IEnumerable<TextBox> Boxes
-        {
-            get { return new[] { txtUpL, txtInsulatorL, txtArmNum, txtArmSpace, txtDownL, txtSplitNum, txtSplitSpace }; }
         }
 
         private void btnDraw_Click(object sender, EventArgs e)
@@ -143,29 +126,6 @@ namespace QUANORO.InString
                 }
             }
             return entities;
-        }
-
-        private void FmTensionString_Load(object sender, EventArgs e)
-        {
-            // A missing file or key leaves the box empty.
-            try
-            {
-                foreach (TextBox box in Boxes) box.Text = INI.Read(Section, (string)box.Tag, "", Common.Base.IniPath);
-            }
-            catch
-            {
-            }
-        }
-
-        private void FmTensionString_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            try
-            {
-                foreach (TextBox box in Boxes) INI.Write(Section, (string)box.Tag, box.Text, Common.Base.IniPath);
-            }
-            catch
-            {
-            }
         }
     }
 }
