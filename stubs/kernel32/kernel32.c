@@ -1,7 +1,8 @@
 /* Stand-in for Windows' kernel32 profile functions (GetPrivateProfileString,
  * WritePrivateProfileString) that INI.cs calls through DllImport("kernel32"): under Mono the
  * library is looked up as libkernel32.so. Plain INI files: "[section]" lines, "key=value" lines.
- * Strings arrive as UTF-8, as Mono marshals them. Not Microsoft's code. */
+ * Strings arrive as UTF-8, as Mono marshals them. Paths take '\\' as the folder separator, as
+ * Windows' do. Not Microsoft's code. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -14,6 +15,16 @@ static char *trim(char *s)
     e = s + strlen(s);
     while (e > s && (e[-1] == '\n' || e[-1] == '\r' || e[-1] == ' ' || e[-1] == '\t')) *--e = 0;
     return s;
+}
+
+/* Opens a path whose folders may be separated by '\\', as Windows' profile functions take it. */
+static FILE *open_path(const char *path, const char *mode)
+{
+    char unix_path[4096], *c;
+    strncpy(unix_path, path, sizeof unix_path - 1);
+    unix_path[sizeof unix_path - 1] = 0;
+    for (c = unix_path; *c; c++) if (*c == '\\') *c = '/';
+    return fopen(unix_path, mode);
 }
 
 /* Is this line "[section]"? */
@@ -32,7 +43,7 @@ long GetPrivateProfileString(const char *section, const char *key, const char *d
     const char *found = def ? def : "";
     char value[4096] = "";
     int in = 0;
-    FILE *f = fopen(path, "r");
+    FILE *f = open_path(path, "r");
     if (f) {
         while (fgets(line, sizeof line, f)) {
             strcpy(copy, line);
@@ -61,7 +72,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
     size_t cap = 1 << 16, len = 0;
     char *out = malloc(cap);
     int in = 0, done = 0, seen = 0;
-    FILE *f = fopen(path, "r");
+    FILE *f = open_path(path, "r");
 #define PUT(s) do { size_t n = strlen(s); while (len + n + 1 > cap) out = realloc(out, cap *= 2); memcpy(out + len, s, n); len += n; } while (0)
     if (f) {
         while (fgets(line, sizeof line, f)) {
@@ -87,7 +98,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         if (!seen) { PUT("["); PUT(section); PUT("]\n"); }
         PUT(key); PUT("="); PUT(val); PUT("\n");
     }
-    f = fopen(path, "w");
+    f = open_path(path, "w");
     if (!f) { free(out); return 0; }
     fwrite(out, 1, len, f);
     fclose(f);
