@@ -26,20 +26,23 @@ namespace QUANORO
             List<Point> pts = points.pointList;
             int n = pts.Count;
             if (n < 3) return null;
-            // 以外包矩形中心为原点计算,减少大坐标的舍入误差;n..n+2 为超级三角形,取得足够大,
-            // 以免凸包边上近于共线的点缺三角形
+            // 以外包矩形中心为原点计算,减少大坐标的舍入误差。n 为无穷远点:三角形 (a, b, n) 位于凸包边 a→b 的外侧,
+            // 其“外接圆”是该边外侧的开半平面加上开线段 ab (见 InCircle),凸包边上近于共线的点因此也不缺三角形
             double minX = pts.Min(p => p.X), maxX = pts.Max(p => p.X), minY = pts.Min(p => p.Y), maxY = pts.Max(p => p.Y);
-            double cx = (minX + maxX) / 2, cy = (minY + maxY) / 2, d = Math.Max(maxX - minX, maxY - minY);
-            double[] x = new double[n + 3], y = new double[n + 3];
+            double cx = (minX + maxX) / 2, cy = (minY + maxY) / 2;
+            double[] x = new double[n], y = new double[n];
             for (int i = 0; i < n; i++) { x[i] = pts[i].X - cx; y[i] = pts[i].Y - cy; }
-            x[n] = -10000 * d; y[n] = -10000 * d;
-            x[n + 1] = 10000 * d; y[n + 1] = -10000 * d;
-            x[n + 2] = 0; y[n + 2] = 10000 * d;
-            List<int[]> tris = new List<int[]> { new int[] { n, n + 1, n + 2 } };
-            for (int i = 0; i < n; i++)
+            // 初始三角形:第一个点、与它平面位置不同的第一个点、与这两点不共线的第一个点
+            int i1 = Enumerable.Range(1, n - 1).FirstOrDefault(k => x[k] != x[0] || y[k] != y[0]);
+            int i2 = i1 == 0 ? 0 : Enumerable.Range(i1 + 1, n - i1 - 1).FirstOrDefault(k => Orient(x, y, 0, i1, k) != 0);
+            if (i2 == 0) return null;
+            if (Orient(x, y, 0, i1, i2) < 0) { int k = i1; i1 = i2; i2 = k; }
+            List<int[]> tris = new List<int[]> { new int[] { 0, i1, i2 }, new int[] { i1, 0, n }, new int[] { i2, i1, n }, new int[] { 0, i2, n } };
+            for (int i = 1; i < n; i++)
             {
+                if (i == i1 || i == i2) continue;
                 // 外接圆含该点的三角形构成空腔;空腔边界(只属于一个坏三角形的边)与该点连成新三角形
-                List<int[]> bad = tris.Where(t => InCircle(x, y, t, i)).ToList();
+                List<int[]> bad = tris.Where(t => InCircle(x, y, t, i, n)).ToList();
                 List<int[]> edges = new List<int[]>();
                 foreach (int[] t in bad)
                     for (int k = 0; k < 3; k++)
@@ -57,14 +60,31 @@ namespace QUANORO
         }
 
         /// <summary>
-        /// 点 p 是否在逆时针三角形 t 的外接圆内(严格)
+        /// 点 p 是否在逆时针三角形 t 的外接圆内(严格)。含无穷远点 g 的三角形 (a, b, g):p 在边 a→b 的左侧(凸包外),
+        /// 或在开线段 ab 上
         /// </summary>
-        private static bool InCircle(double[] x, double[] y, int[] t, int p)
+        private static bool InCircle(double[] x, double[] y, int[] t, int p, int g)
         {
+            int k = Array.IndexOf(t, g);
+            if (k >= 0)
+            {
+                int a = t[(k + 1) % 3], b = t[(k + 2) % 3];
+                double o = Orient(x, y, a, b, p);
+                return o > 0 || o == 0 && (x[p] - x[a]) * (x[b] - x[a]) + (y[p] - y[a]) * (y[b] - y[a]) > 0
+                    && (x[p] - x[b]) * (x[a] - x[b]) + (y[p] - y[b]) * (y[a] - y[b]) > 0;
+            }
             double ax = x[t[0]] - x[p], ay = y[t[0]] - y[p];
             double bx = x[t[1]] - x[p], by = y[t[1]] - y[p];
             double cx = x[t[2]] - x[p], cy = y[t[2]] - y[p];
             return (ax * ax + ay * ay) * (bx * cy - cx * by) - (bx * bx + by * by) * (ax * cy - cx * ay) + (cx * cx + cy * cy) * (ax * by - bx * ay) > 0;
+        }
+
+        /// <summary>
+        /// 大于 0:c 在 a→b 的左侧;等于 0:三点共线
+        /// </summary>
+        private static double Orient(double[] x, double[] y, int a, int b, int c)
+        {
+            return (x[b] - x[a]) * (y[c] - y[a]) - (y[b] - y[a]) * (x[c] - x[a]);
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GIM.Project;
@@ -49,6 +51,32 @@ namespace QUANORO.Tests
             }
         }
 
+        // 2n - 2 - h triangles (h points on the convex hull and its edges, none repeated) whose areas add up to the hull's.
+        static void AssertCoversHull(PointList points, TriangleList tris)
+        {
+            // hull by Andrew's monotone chain, keeping the points that lie on its edges
+            List<Point> sorted = points.pointList.OrderBy(p => p.X).ThenBy(p => p.Y).ToList(), hull = new List<Point>();
+            foreach (List<Point> pass in new[] { sorted, Enumerable.Reverse(sorted).ToList() })
+            {
+                int start = hull.Count;
+                foreach (Point p in pass)
+                {
+                    while (hull.Count >= start + 2 && Cross(hull[hull.Count - 2], hull[hull.Count - 1], p) < 0) hull.RemoveAt(hull.Count - 1);
+                    hull.Add(p);
+                }
+                hull.RemoveAt(hull.Count - 1);
+            }
+            double hullArea = 0;
+            for (int i = 0; i < hull.Count; i++) hullArea += Cross(hull[0], hull[i], hull[(i + 1) % hull.Count]) / 2;
+            Assert.Equal(2 * points.pointList.Count - 2 - hull.Count, tris.Count);
+            Assert.Equal(hullArea, tris.Sum(t => Cross(t.A, t.B, t.C) / 2), 6);
+        }
+
+        static double Cross(Point a, Point b, Point c)
+        {
+            return ((double)b.X - a.X) * ((double)c.Y - a.Y) - ((double)b.Y - a.Y) * ((double)c.X - a.X);
+        }
+
         [Fact]
         public void TJDX_SquareWithItsCentre_GivesFourTrianglesAroundTheCentre()
         {
@@ -77,6 +105,19 @@ namespace QUANORO.Tests
 
             Assert.Equal(11, tris.Count);
             AssertDelaunay(points, tris);
+            AssertCoversHull(points, tris);
+
+            // A 6 x 6 grid at 5 m turned 30°, rounded to the mm: the hull's edges hold nearly collinear points,
+            // whose slivers (notches of 0.2 mm and less) must be there too: 60 triangles.
+            List<string> grid = new List<string>();
+            for (int i = 0; i < 6; i++)
+                for (int j = 0; j < 6; j++)
+                    grid.Add(string.Format(CultureInfo.InvariantCulture, "r{0}{1},,{2:F3},{3:F3},{4:F3}", i, j,
+                        100 + 5 * i * Math.Cos(Math.PI / 6) - 5 * j * Math.Sin(Math.PI / 6), 200 + 5 * i * Math.Sin(Math.PI / 6) + 5 * j * Math.Cos(Math.PI / 6), 45 + 0.1 * i));
+            points = Read(grid.ToArray());
+            tris = new Construction_TIN(points).Triangle_const();
+            Assert.Equal(60, tris.Count);
+            AssertCoversHull(points, tris);
 
             // (11,12) lies 0.05 inside the hull edge (19,7)-(0,19): its thin triangle must be there too.
             points = Read("1,,19,7,0", "2,,11,12,0", "3,,2,9,0", "4,,0,19,0");
