@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.Geometry;
 using QUANORO.ChangePhase.Forms;
 using QUANORO.Forms;
 using Xunit;
-using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
@@ -148,20 +147,11 @@ namespace QUANORO.Tests
         }
 
         [Fact]
-        public void PlaneGraphDrawsTheLoopOfAGantryAndATower()
+        public void PlaneGraphDrawsTheLoopOfAGantryAndATowerInANewDrawing()
         {
+            // The diagram's text style HZ comes into the new drawing with the imported tower blocks.
             Drawing.Fresh("0,0", "60,0");
             InsertTa(fm => Place(fm, "JGR", "1", null), fm => Place(fm, "SJL", "2", "SJ"));
-            Database db = AcApp.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                // The diagram's text style, which the user's drawing holds.
-                TextStyleTable tt = (TextStyleTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
-                TextStyleTableRecord hz = new TextStyleTableRecord { Name = "HZ" };
-                tt.Add(hz);
-                tr.AddNewlyCreatedDBObject(hz, true);
-                tr.Commit();
-            }
 
             // PlaneGraph's dialog, button 回路 1; then the towers and the place of the diagram
             // (its own base point, 112 below the gantry).
@@ -173,6 +163,11 @@ namespace QUANORO.Tests
             // From the gantry (no lead-in) to the tower and 10 beyond it.
             Assert.All(lines, p => Assert.Equal(70, p.EndPoint.X - p.StartPoint.X, 6));
             Assert.Equal(2, All<Line>().Count);
+            // three phase letters and three position labels at each of the two towers
+            List<DBText> labels = All<DBText>();
+            Assert.Equal(12, labels.Count);
+            using (Transaction tr = labels[0].Database.TransactionManager.StartTransaction())
+                Assert.All(labels, t => Assert.Equal("HZ", ((TextStyleTableRecord)tr.GetObject(t.TextStyleId, OpenMode.ForRead)).Name));
         }
 
         [Fact]
