@@ -121,17 +121,18 @@ namespace QUANORO.Tests
         public void INI_WriteThenReadAKeyOfACopyOfXlxIni_AndAMissingFileIsNeitherReadNorMade()
         {
             // The path is built as Base.IniPath builds it, with Windows' folder separator.
-            string dir = TempDir(), ini = dir + @"\xlx.ini", missing = dir + @"\none.ini";
-            File.Copy(Path.Combine(Path.GetDirectoryName(Q.Location), "xlx.ini"), Path.Combine(dir, "xlx.ini"));
+            string dir = TempDir(), ini = dir + @"\xlx.ini", missing = dir + @"\none.ini", file = Path.Combine(dir, "xlx.ini");
+            File.Copy(Path.Combine(Path.GetDirectoryName(Q.Location), "xlx.ini"), file);
             MethodInfo read = Q.GetType("QUANORO.INI").GetMethod("Read"), write = Q.GetType("QUANORO.INI").GetMethod("Write");
 
             Assert.Equal(true, write.Invoke(null, new object[] { "双V硬跳", "肢长", "2000", ini }));
             Assert.Equal("2000", read.Invoke(null, new object[] { "双V硬跳", "肢长", "", ini }));
             Assert.Equal("", read.Invoke(null, new object[] { "SZ", "H1", "x", ini }));
             Assert.Equal("x", read.Invoke(null, new object[] { "SZ", "无此键", "x", ini }));
-            Assert.Contains("[JiuBei]", File.ReadAllText(Path.Combine(dir, "xlx.ini")));
-            Assert.Contains("肢长=2000", File.ReadAllText(Path.Combine(dir, "xlx.ini")));
-            Assert.Equal(new[] { Path.Combine(dir, "xlx.ini") }, Directory.GetFiles(dir));
+            string text = File.ReadAllText(file);
+            Assert.Contains("[JiuBei]", text);
+            Assert.Contains("肢长=2000", text);
+            Assert.Equal(new[] { file }, Directory.GetFiles(dir));
             Assert.Equal(new[] { dir }, Directory.GetFileSystemEntries(Path.GetDirectoryName(dir)).Where(p => p.StartsWith(dir)).ToArray());
 
             Assert.Equal(false, write.Invoke(null, new object[] { "SZ", "H1", "1", missing }));
