@@ -39,12 +39,14 @@ namespace QUANORO.Common
                     ts.Commit();
                 }
         }
-        public static void AddString(Database db, ObjectId objId, string value)
+        public static void AddString(Database db, ObjectId objId, string appName, string value)
         {
             using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 Autodesk.AutoCAD.DatabaseServices.Entity entity = ts.GetObject(objId, OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Entity;
                 ResultBuffer resultBuffer = new ResultBuffer();
+                // Group 1001 names the application, registered beforehand (see RegAppTable), and must come first.
+                resultBuffer.Add(new TypedValue(1001, appName));
                 resultBuffer.Add(new TypedValue(1000, value));
                 entity.XData = resultBuffer;
                 ts.Commit();
@@ -64,7 +66,8 @@ namespace QUANORO.Common
           
             try
             {
-                using (Database dbSource = HostApplicationServices.WorkingDatabase)
+                // The working database belongs to the open drawing: it is used, never disposed here.
+                Database dbSource = HostApplicationServices.WorkingDatabase;
                 {
                     using (Transaction trans = dbSource.TransactionManager.StartTransaction())
                     {

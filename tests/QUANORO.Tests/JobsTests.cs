@@ -118,6 +118,20 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void XData_AddStringStoresTheStringUnderTheRegisteredApp()
+        {
+            Document doc = Drawing.Fresh();
+            ObjectId id = Class1.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                XData.RegAppTable(doc.Database, tr, "QUANORO");
+                tr.Commit();
+            }
+            XData.AddString(doc.Database, id, "QUANORO", "K2");
+            Assert.Equal(new object[] { "QUANORO", "K2" }, new XData().GetXDataList(ModelSpace(doc.Database).Single()));
+        }
+
+        [Fact]
         public void INI_WriteThenReadAKeyOfACopyOfXlxIni_AndAMissingFileIsNeitherReadNorMade()
         {
             // The path is built as Base.IniPath builds it, with Windows' folder separator.
