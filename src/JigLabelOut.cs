@@ -23,8 +23,8 @@ namespace QUANORO
         //构造方法  
         public JigLabelOut(Point3d basePt,double agl=0)
         {
-            // The constructor maps the base point through the current UCS; Jig has already done so
-            // once, so the base is mapped twice unless the UCS is the world.
+            // The constructor takes the base point in UCS coordinates and maps it through the
+            // current UCS to world coordinates, the ones the sampled cursor points are in.
             this.Base = basePt.TransformBy(this.UCS);
             mEntities = new List<Entity>();
             angle = agl;
@@ -132,8 +132,10 @@ namespace QUANORO
             WorldGeometry geo = draw.Geometry;
             if (geo != null)
             {
-                geo.PushModelTransform(mtx);
+                // The leader runs from the base to the cursor in world coordinates, outside the
+                // label's transform.
                 geo.WorldLine(this.Base, this.Location);
+                geo.PushModelTransform(mtx);
                 foreach (Entity ent in this.mEntities)
                 {
                     geo.Draw(ent);
@@ -154,7 +156,7 @@ namespace QUANORO
              
              
 
-                JigLabelOut jig = new JigLabelOut(cenPt, angle);
+                JigLabelOut jig = new JigLabelOut(basept, angle);
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
 
@@ -192,7 +194,8 @@ namespace QUANORO
                     return true;
                 }
             }
-            catch {
+            catch (System.Exception ex) {
+                Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + ex.Message);
                 return false;
             }
         }

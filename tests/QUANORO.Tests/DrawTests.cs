@@ -121,6 +121,19 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void AnonyBlock_JigLabelOutPreviewsTheLeaderFromTheBaseToTheCursor()
+        {
+            Drawing.Fresh();
+            JigLabelOut jig = new JigLabelOut(new Point3d(10, 10, 0), 45) { Location = new Point3d(50, 30, 0) };
+            jig.AddEntity(new Line(Point3d.Origin, new Point3d(12, 0, 0)));
+            var draw = new Autodesk.AutoCAD.GraphicsInterface.RecordingWorldDraw();
+            typeof(JigLabelOut).GetMethod("WorldDraw", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(jig, new object[] { draw });
+            Point3d[] leader = Assert.Single(draw.Lines);
+            AssertPoint(new Point3d(10, 10, 0), leader[0]);
+            AssertPoint(new Point3d(50, 30, 0), leader[1]);
+        }
+
+        [Fact]
         public void BCOPY_CopiesTheBlockDefinitionUnderTheNewName()
         {
             Document doc = Drawing.Fresh();
