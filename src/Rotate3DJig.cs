@@ -204,9 +204,11 @@ public class Rotate3DJig : DrawJig
                 return true;
             }
         }
-        catch
+        catch (System.Exception ex)
         {
-            // Every exception is swallowed and reported only as false.
+            // An exception (an entity that cannot be opened for write, say) is shown on the command
+            // line, and the caller gets false.
+            Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + ex.Message);
             return false;
         }
     }

@@ -15,7 +15,9 @@ namespace QUANORO.MoveMultipleEntityJig
 
         public JigMoveMultipleEntity(Point3d basePt)
         {
-            mBase = basePt.TransformBy(UCS);
+            // The base point is taken in world coordinates, as the caller builds it and as the
+            // sampled cursor points come.
+            mBase = basePt;
             mEntities = new List<Entity>();
         }
 
@@ -122,11 +124,10 @@ namespace QUANORO.MoveMultipleEntityJig
                 {
                     geo.Draw(ent);
                 }
-                // The rubber-band line is drawn inside the same pushed transform, so both of its
-                // ends are shifted too.
-                geo.WorldLine(mBase, mLocation);
                 // The pop must match the push above, or later graphics would inherit the offset.
                 geo.PopModelTransform();
+                // The rubber-band line is drawn after the pop, so it runs from the base to the cursor.
+                geo.WorldLine(mBase, mLocation);
             }
             return true;
         }
