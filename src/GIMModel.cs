@@ -722,7 +722,7 @@ namespace QUANORO
                     //是否包含该基础块
                     bool Contain = false;
                     //创建块块
-                    string basename = g.Type + h1.ToString("F0") + h2.ToString("F0") + h3.ToString("F0") + h4.ToString("F0") + d.ToString("F0") + D.ToString("F0");
+                    string basename = g.Type + h1.ToString("F3") + h2.ToString("F3") + h3.ToString("F3") + h4.ToString("F3") + d.ToString("F3") + D.ToString("F3");
                     using (Transaction myT = db.TransactionManager.StartTransaction())
                     {
                         //得到块表

@@ -208,6 +208,19 @@ ARM = 5,6";
         }
 
         [Fact]
+        public void InsertBase_PilesLessThanAMetreApartGetTheirOwnBlocks()
+        {
+            string mod = Path.Combine(Package(), "MOD");
+            W(mod, "pile2.mod", "TYPE = 灌注桩单桩基础", "H1 = 1000", "H2 = 500", "H3 = 6400", "H4 = 0", "d = 1000", "D = 1600");
+            Document doc = Drawing.Fresh();
+            foreach (string pile in new[] { "pile.mod", "pile2.mod" })
+                GimModel("InsertBase", new GIM.Models.Base.BaseGuanZhu(Path.Combine(mod, pile)), new BLHA("30,114,100,90"), Matrix3d.Identity);
+            var piles = ModelSpace(doc.Database).OfType<BlockReference>().ToList();
+            Box(piles[0], T1 + new Vector3d(-0.8, -0.8, -7.5), T1 + new Vector3d(0.8, 0.8, 0));
+            Box(piles[1], T1 + new Vector3d(-0.8, -0.8, -7.9), T1 + new Vector3d(0.8, 0.8, 0));
+        }
+
+        [Fact]
         public void TowerMod_FmTowerInsertsTheBodiesLegAndSubLegOfTheChosenHeight()
         {
             string mod = Path.Combine(Path.GetTempPath(), "zm" + Guid.NewGuid().ToString("N") + ".mod");
