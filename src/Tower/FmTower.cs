@@ -92,88 +92,90 @@ namespace QUANORO.Tower
         /// </summary>
         private void btnInsertTower_Click(object sender, EventArgs e)
         {
-            // Writing to the drawing from a form event needs the document lock. Both the cancel
-            // path and the success path dispose it.
-            DocumentLock lockDoc = Application.DocumentManager.MdiActiveDocument.LockDocument();
-            Document doc = Application.DocumentManager.MdiActiveDocument;
-            Database db = doc.Database;
-
-            Point3d instertPoint = new Point3d();//图块的插入点
-            ObjectId btrId = new ObjectId();
-            using (Transaction trans = db.TransactionManager.StartTransaction())
+            // Nothing to insert before a model is open.
+            if (tm == null) return;
+            // Writing to the drawing from a form event needs the document lock. The using block
+            // disposes it on every path, also when building the block throws.
+            using (DocumentLock lockDoc = Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
-                BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
-                BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                Editor ed = doc.Editor;
-                PromptPointOptions pp0o = new PromptPointOptions("选择位置：\n");
-                PromptPointResult pp0r = ed.GetPoint(pp0o);
-                if (pp0r.Status != PromptStatus.OK)
-                {
-                    lockDoc.Dispose();
-                    return;
-                }
-                Point3d p0 = new Point3d(pp0r.Value[0], pp0r.Value[1], pp0r.Value[2]);
-                instertPoint = p0;
+                Document doc = Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
 
-                // Nodes are drawn relative to the block origin, so the reference's insertion point
-                // carries them to the picked point.
-                Point3d center = new Point3d(0, 0, 0);
-                Body b = new Body();
-                Leg l = new Leg();
-                SubLeg sl = new SubLeg();
-
-                List<Entity> arms = new List<Entity>();
-                foreach (NormalHeight nh in tm.NormalHeights)
+                Point3d instertPoint = new Point3d();//图块的插入点
+                ObjectId btrId = new ObjectId();
+                using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
-                    if (nh.H == Double.Parse(combHeight.SelectedItem.ToString()))
+                    BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                    BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                    Editor ed = doc.Editor;
+                    PromptPointOptions pp0o = new PromptPointOptions("选择位置：\n");
+                    PromptPointResult pp0r = ed.GetPoint(pp0o);
+                    if (pp0r.Status != PromptStatus.OK)
                     {
-                        // Bodies are taken in list order up to and including the named one, so
-                        // every body before it is drawn too. With no match, all bodies are drawn.
-                        foreach (Body bo in tm.Bodys)
+                        return;
+                    }
+                    Point3d p0 = new Point3d(pp0r.Value[0], pp0r.Value[1], pp0r.Value[2]);
+                    instertPoint = p0;
+
+                    // Nodes are drawn relative to the block origin, so the reference's insertion point
+                    // carries them to the picked point.
+                    Point3d center = new Point3d(0, 0, 0);
+                    Body b = new Body();
+                    Leg l = new Leg();
+                    SubLeg sl = new SubLeg();
+
+                    List<Entity> arms = new List<Entity>();
+                    foreach (NormalHeight nh in tm.NormalHeights)
+                    {
+                        if (nh.H == Double.Parse(combHeight.SelectedItem.ToString()))
                         {
-                            arms.AddRange(CreateArm(tm.Arms, bo.NodePoints, center));
-                            if (bo.ID.ToUpper() == nh.Body.ToUpper()) break;
-                        }
-                        foreach (Leg le in tm.Legs)
-                        {
-                            if (le.ID.ToUpper() == nh.Leg.ToUpper())
+                            // Bodies are taken in list order up to and including the named one, so
+                            // every body before it is drawn too. With no match, all bodies are drawn.
+                            foreach (Body bo in tm.Bodys)
                             {
-                                // l and sl stay the default instances when no leg or sub-leg
-                                // matches.
-                                l = le;
-                                if (le.SubLegs.Count > 0)
+                                arms.AddRange(CreateArm(tm.Arms, bo.NodePoints, center));
+                                if (bo.ID.ToUpper() == nh.Body.ToUpper()) break;
+                            }
+                            foreach (Leg le in tm.Legs)
+                            {
+                                if (le.ID.ToUpper() == nh.Leg.ToUpper())
                                 {
-                                    foreach (SubLeg sle in le.SubLegs)
-                                        if (sle.H == Double.Parse(combSubleg.SelectedItem.ToString()) && le.SubLegs.Count > 0)
-                                        {
-                                            sl = sle;
-                                        }
+                                    // l and sl stay the default instances when no leg or sub-leg
+                                    // matches.
+                                    l = le;
+                                    if (le.SubLegs.Count > 0)
+                                    {
+                                        foreach (SubLeg sle in le.SubLegs)
+                                            if (sle.H == Double.Parse(combSubleg.SelectedItem.ToString()) && le.SubLegs.Count > 0)
+                                            {
+                                                sl = sle;
+                                            }
+                                    }
                                 }
                             }
                         }
                     }
+                    arms.AddRange(CreateArm(tm.Arms, l.NodePoints, center));
+                    arms.AddRange(CreateArm(tm.Arms, sl.NodePoints, center));
+                    // The name is the tower type plus the long time with colons removed, e.g.
+                    // "ZM1(143005)". Two inserts within the same second get the same name.
+                    btrId = Draw.AddBlockTableRecord(db, txtTowerType.Text + "(" + DateTime.Now.ToLongTimeString().Replace(":", "") + ")", arms);
+                    trans.Commit();
                 }
-                arms.AddRange(CreateArm(tm.Arms, l.NodePoints, center));
-                arms.AddRange(CreateArm(tm.Arms, sl.NodePoints, center));
-                // The name is the tower type plus the long time with colons removed, e.g.
-                // "ZM1(143005)". Two inserts within the same second get the same name.
-                btrId = Draw.AddBlockTableRecord(db, txtTowerType.Text + "(" + DateTime.Now.ToLongTimeString().Replace(":", "") + ")", arms);
-                trans.Commit();
-            }
 
-            // The reference is added in a second transaction, after the block definition has been
-            // committed.
-            using (Transaction trans = db.TransactionManager.StartTransaction())
-            {
-                //将块引用添加到模型空间
-                BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
-                BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                BlockReference br = new BlockReference(instertPoint, btrId);
-                btr.AppendEntity(br);
-                trans.AddNewlyCreatedDBObject(br, true);
-                trans.Commit();
+                // The reference is added in a second transaction, after the block definition has been
+                // committed.
+                using (Transaction trans = db.TransactionManager.StartTransaction())
+                {
+                    //将块引用添加到模型空间
+                    BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                    BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                    BlockReference br = new BlockReference(instertPoint, btrId);
+                    btr.AppendEntity(br);
+                    trans.AddNewlyCreatedDBObject(br, true);
+                    trans.Commit();
+                }
             }
-            lockDoc.Dispose();
             // Closes the form when it was shown with ShowDialog.
             this.DialogResult = DialogResult.OK;
         }

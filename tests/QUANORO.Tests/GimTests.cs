@@ -227,6 +227,9 @@ ARM = 5,6";
             File.WriteAllText(mod, Mod);
             Document doc = Drawing.Fresh("10,20,0");
             Tower.FmTower fm = new Tower.FmTower();
+            // "插入到CAD" before any model is open inserts nothing.
+            typeof(Tower.FmTower).GetMethod("btnInsertTower_Click", Hidden).Invoke(fm, new object[] { null, EventArgs.Empty });
+            Assert.Empty(ModelSpace(doc.Database));
 
             // "打开Mod": answer the file dialog (Mono's own dialog form) with the .mod. The dialog opens in the folder
             // last used (kept in ~/.mono/mwf_config) or ~/Desktop, and refuses any file while that folder is missing,
