@@ -190,17 +190,19 @@ namespace QUANORO
             double height = 0;
             if (File.Exists(path))
             {
-                StreamReader sr = new StreamReader(path);
-                string line = "";
-                while ((line = sr.ReadLine()) != null)
+                using (StreamReader sr = new StreamReader(path))
                 {
-                    line = line.Trim();
-                    string[] strLine = line.Split('=');
-                    if (strLine[0].Trim() == "NOMINALHEIGHT")
+                    string line = "";
+                    while ((line = sr.ReadLine()) != null)
                     {
-                        string hei = strLine[2].Replace(',', ' ');
-                        height = Double.Parse(hei.Trim())*1000;
-                        break;
+                        line = line.Trim();
+                        string[] strLine = line.Split('=');
+                        if (strLine[0].Trim() == "NOMINALHEIGHT")
+                        {
+                            string hei = strLine[2].Replace(',', ' ');
+                            height = Double.Parse(hei.Trim())*1000;
+                            break;
+                        }
                     }
                 }
             }

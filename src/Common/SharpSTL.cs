@@ -44,31 +44,35 @@ namespace QUANORO.Common
 
             var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             var reader = new BinaryReader(fs);
-
-            // Read header (80 bytes character)
-            var buffer = new byte[1024];
-            reader.Read(buffer, 0, 80);
-            // Padding NULs and trailing spaces are removed from the header text.
-            Name = Encoding.Default.GetString(buffer).Replace("\0", "").TrimEnd();
-
-            // Read number of triangles (1 x 4 bytes unsigned int)
-            var numberOfTriangles = (int)reader.ReadUInt32();
-
-            // Validate binary file
-            if (reader.BaseStream.Length != (numberOfTriangles * 50) + 84)
+            try
             {
-                throw new InvalidDataException("STL文件长度无效");
-            }
+                // Read header (80 bytes character)
+                var buffer = new byte[1024];
+                reader.Read(buffer, 0, 80);
+                // Padding NULs and trailing spaces are removed from the header text.
+                Name = Encoding.Default.GetString(buffer).Replace("\0", "").TrimEnd();
 
-            for (var i = 0; i < numberOfTriangles; i++)
+                // Read number of triangles (1 x 4 bytes unsigned int)
+                var numberOfTriangles = (int)reader.ReadUInt32();
+
+                // Validate binary file
+                if (reader.BaseStream.Length != (numberOfTriangles * 50) + 84)
+                {
+                    throw new InvalidDataException("STL文件长度无效");
+                }
+
+                for (var i = 0; i < numberOfTriangles; i++)
+                {
+                    Triangles.Add(Triangle.Read(reader));
+                }
+            }
+            finally
             {
-                Triangles.Add(Triangle.Read(reader));
+                // The streams are closed also when the file is invalid or cut short.
+                reader.Close();
+                fs.Close();
+                fs.Dispose();
             }
-
-            // The streams are closed only on success. An exception leaves them open.
-            reader.Close();
-            fs.Close();
-            fs.Dispose();
         }
     }
 
