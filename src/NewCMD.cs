@@ -289,6 +289,7 @@ namespace QUANORO
                             num++;
                         }
                     }
+                    sr.Close();
 
                     DocumentLock docLock = Acad.DocumentManager.MdiActiveDocument.LockDocument();
                     Document doc = Acad.DocumentManager.MdiActiveDocument;
@@ -433,6 +434,7 @@ namespace QUANORO
                             }
                         }
                     }
+                    docLock.Dispose();
                 }
             }
         }
