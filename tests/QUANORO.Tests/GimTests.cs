@@ -208,12 +208,28 @@ ARM = 5,6";
         }
 
         [Fact]
+        public void InsertBase_PilesLessThanAMetreApartGetTheirOwnBlocks()
+        {
+            string mod = Path.Combine(Package(), "MOD");
+            W(mod, "pile2.mod", "TYPE = 灌注桩单桩基础", "H1 = 1000", "H2 = 500", "H3 = 6400", "H4 = 0", "d = 1000", "D = 1600");
+            Document doc = Drawing.Fresh();
+            foreach (string pile in new[] { "pile.mod", "pile2.mod" })
+                GimModel("InsertBase", new GIM.Models.Base.BaseGuanZhu(Path.Combine(mod, pile)), new BLHA("30,114,100,90"), Matrix3d.Identity);
+            var piles = ModelSpace(doc.Database).OfType<BlockReference>().ToList();
+            Box(piles[0], T1 + new Vector3d(-0.8, -0.8, -7.5), T1 + new Vector3d(0.8, 0.8, 0));
+            Box(piles[1], T1 + new Vector3d(-0.8, -0.8, -7.9), T1 + new Vector3d(0.8, 0.8, 0));
+        }
+
+        [Fact]
         public void TowerMod_FmTowerInsertsTheBodiesLegAndSubLegOfTheChosenHeight()
         {
             string mod = Path.Combine(Path.GetTempPath(), "zm" + Guid.NewGuid().ToString("N") + ".mod");
             File.WriteAllText(mod, Mod);
             Document doc = Drawing.Fresh("10,20,0");
             Tower.FmTower fm = new Tower.FmTower();
+            // "插入到CAD" before any model is open inserts nothing.
+            typeof(Tower.FmTower).GetMethod("btnInsertTower_Click", Hidden).Invoke(fm, new object[] { null, EventArgs.Empty });
+            Assert.Empty(ModelSpace(doc.Database));
 
             // "打开Mod": answer the file dialog (Mono's own dialog form) with the .mod. The dialog opens in the folder
             // last used (kept in ~/.mono/mwf_config) or ~/Desktop, and refuses any file while that folder is missing,
