@@ -171,6 +171,17 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void RerangePhaseTurnsALastTowerMirroredAgainstItsNeighbour()
+        {
+            // From a gantry: only the last single-circuit tower is mirrored (C,B,A after A,B,C).
+            Func<string, string[], QUANORO.ChangePhase.Tower> ta = (cls, order) => { var t = new QUANORO.ChangePhase.Tower { Class = cls }; t.Loops[0].Order = order; return t; };
+            var run = new List<QUANORO.ChangePhase.Tower> { ta("单回架构", new[] { "A", "B", "C" }), ta("单回", new[] { "A", "B", "C" }), ta("单回", new[] { "C", "B", "A" }) };
+            typeof(FmChooseLoop).GetMethod("RerangePhase", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { run, 0 });
+            Assert.Equal(new[] { "A", "B", "C" }, run[2].Loops[0].Order);
+            Assert.Equal(new[] { "A", "B", "C" }, run[1].Loops[0].Order);
+        }
+
+        [Fact]
         public void NoInsertionPointInsertsNothingAndKeepsTheDialog()
         {
             Drawing.Fresh();

@@ -121,11 +121,11 @@ namespace QUANORO.ChangePhase.Forms
 
             if (loop[0].Class.Contains("架构"))
             {
-                // The bound stops at Count - 2, so the last tower is never tested itself.
+                // Every tower after the gantry is tested, the last one included.
                 // Contains("单回") also matches "单回架构", so a single-circuit gantry inside the run
                 // can trip the test. The Reverse loop below only touches classes exactly equal to
                 // "单回".
-                for (int i = 1; i < loop.Count - 1; i++)
+                for (int i = 1; i < loop.Count; i++)
                 {
                     if (loop[i].Class.Contains("单回") && (!d1))
                     {
@@ -196,7 +196,7 @@ namespace QUANORO.ChangePhase.Forms
                 // With no gantry at either end and a single-circuit first tower, only
                 // double-circuit towers are tested and reversed. The first tower's orientation is
                 // the reference.
-                for (int i = 1; i < loop.Count - 1; i++)
+                for (int i = 1; i < loop.Count; i++)
                 {
                     if (loop[i].Class.Contains("双回") && (!d2))
                     {
@@ -217,7 +217,7 @@ namespace QUANORO.ChangePhase.Forms
             {
                 // With a double-circuit first tower, only single-circuit towers are tested and
                 // reversed.
-                for (int i = 1; i < loop.Count - 1; i++)
+                for (int i = 1; i < loop.Count; i++)
                 {
                     if (loop[i].Class.Contains("单回") && (!d1))
                     {
