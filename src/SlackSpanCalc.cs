@@ -34,6 +34,7 @@ namespace QUANORO
         private int Arms1;
         private int Arms2;
         private int Pian;
+        private int Pian2;
         private int SplitNum;
         private double WithElecTemp;
         private double WithElecLoad;
@@ -80,6 +81,7 @@ namespace QUANORO
             this.StringWeight2 = insulatorstring2.Weight;
             this.Span = slackspan.Span;
             this.Pian = insulatorstring1.Pieces;
+            this.Pian2 = insulatorstring2.Pieces;
             // Every weather array must have at least three entries, because LoadCalc reads indexes
             // 0, 1 and 2.
             this.LowTem = this.LoadCalc(weatherload.LowTem);
@@ -130,8 +132,8 @@ namespace QUANORO
             // The string's total load is spread over its horizontal length and shared between the
             // sub-conductors, so it can be treated as a distributed load in the same units as the
             // wire.
-            LoadRes.Add(this.SumWeight(Arms1, StringWeight1, bfw ) / StringLen1 / SplitNum * Project.G / cosB);
-            LoadRes.Add(this.SumWeight(Arms2, StringWeight2, bfw) / StringLen2 / SplitNum * Project.G / cosB);
+            LoadRes.Add(this.SumWeight(Arms1, StringWeight1, bfw, Pian) / StringLen1 / SplitNum * Project.G / cosB);
+            LoadRes.Add(this.SumWeight(Arms2, StringWeight2, bfw, Pian2) / StringLen2 / SplitNum * Project.G / cosB);
             return LoadRes;         
         }
         /// <summary>
@@ -148,7 +150,7 @@ namespace QUANORO
         /// Arms other than 1, 2 or 4 give zero wind load. The coefficient is 1.5 times the
         /// single-arm value for 2 arms and 3 times for 4 arms. The wind area uses Pian + 1 pieces.
         /// </summary>
-        private double StringWindPressure(double Arms, double V)
+        private double StringWindPressure(double Arms, double V, int Pian)
         {
             double P = 0;
             if (Arms == 1)
@@ -205,13 +207,13 @@ namespace QUANORO
                 IW = 10;
             return IW;
         }
-        private double SumWeight(double Arms, double StringWeight, double[] bfw)
+        private double SumWeight(double Arms, double StringWeight, double[] bfw, int Pian)
         {
             double SW = 0, G = 0;
             // The ice weight is counted per piece (Pian + 1) and per arm, and is then combined
             // vectorially with the string wind load.
             G = StringWeight + Arms * (Pian + 1) * IceWeight(bfw[0]);
-            SW = Math.Sqrt(StringWindPressure(Arms, bfw[1]) * StringWindPressure(Arms, bfw[1]) + G * G);
+            SW = Math.Sqrt(StringWindPressure(Arms, bfw[1], Pian) * StringWindPressure(Arms, bfw[1], Pian) + G * G);
             return SW;
         }
         /// <summary>
@@ -512,7 +514,7 @@ namespace QUANORO
                 }                
                 else if (V[i] >= 0 & YTX[i + 1] <= 0)
                 {
-                     Pd = Span - Length[i];
+                     Pd = Span - Length[i + 1];
                     break;
                 }
             }
@@ -694,11 +696,13 @@ namespace QUANORO
             Length.Add(this.StringLen2 * cosB);
             YTS.Add(0);
             // Points that coincide with the next boundary or lie beyond it are dropped, starting
-            // from the end, so Length stays strictly decreasing.
+            // from the end, so Length stays strictly decreasing; a dropped point's load is added to
+            // that boundary.
             for (int i = Length.Count; i > 1; i -- )
             {
                 if (Length[i-2] <= Length[i-1])
                 {
+                    YTS[i - 2] += YTS[i - 1];
                     Length.RemoveAt(i - 1);
                     YTS.RemoveAt(i - 1);
                 }
