@@ -114,11 +114,11 @@ namespace QUANORO
                 this.txtL3s.Text = this.txtL3.Text;
                 this.txtL4s.Text = this.txtL4.Text;
             }
-            // The drawing is locked before model space is opened for write from this form's event
-            // handler.
-            Autodesk.AutoCAD.ApplicationServices.DocumentLock documentLock = ACAD.DocumentManager.MdiActiveDocument.LockDocument();
             Autodesk.AutoCAD.ApplicationServices.Document mdiActiveDocument = ACAD.DocumentManager.MdiActiveDocument;
             Database database = mdiActiveDocument.Database;
+            // The drawing is locked before model space is opened for write from this form's event
+            // handler, and unlocked again when the transaction ends, committed or not.
+            using (mdiActiveDocument.LockDocument())
             using (Transaction transaction = database.TransactionManager.StartTransaction())
             {
                 BlockTable blockTable = transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable;

@@ -72,8 +72,6 @@ namespace QUANORO.InString
             double tubeL = Double.Parse(txtTubeL.Text);   //硬跳长
             double space = Double.Parse(txtSpace.Text); //硬跳挂点间距
 
-            // Writing to the drawing from a form event needs the document locked.
-            DocumentLock mDocLock = AcAp.DocumentManager.MdiActiveDocument.LockDocument();
             Document acDoc = AcAp.DocumentManager.MdiActiveDocument;
             Database acCurDb = acDoc.Database;
             ObjectId acObjId = ObjectId.Null;
@@ -81,6 +79,9 @@ namespace QUANORO.InString
             Point3d acPt3d2 = new Point3d();
             Vector3d posVec1 = new Vector3d();
             Vector3d posVec2 = new Vector3d();
+            // Writing to the drawing from a form event needs the document locked, until the
+            // transaction ends.
+            using (acDoc.LockDocument())
             using (Transaction trans = acCurDb.TransactionManager.StartTransaction())
             {
                 BlockTable acBlkTbl = trans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
@@ -94,10 +95,19 @@ namespace QUANORO.InString
                 // The picking order matters: pt1/pt2 are the small-side pair and pt3/pt4 the large
                 // side. The pt1→pt3 direction is the first tilt axis, and the midpoint of pt1 and
                 // pt4 centres the large-side copy.
-                Point3d pt1 = ed.GetPoint(ppo1).Value;
-                Point3d pt2 = ed.GetPoint(ppo2).Value;
-                Point3d pt3 = ed.GetPoint(ppo3).Value;
-                Point3d pt4 = ed.GetPoint(ppo4).Value;
+                // A cancelled point ends here, with nothing drawn.
+                PromptPointResult r1 = ed.GetPoint(ppo1);
+                if (r1.Status != PromptStatus.OK) return;
+                PromptPointResult r2 = ed.GetPoint(ppo2);
+                if (r2.Status != PromptStatus.OK) return;
+                PromptPointResult r3 = ed.GetPoint(ppo3);
+                if (r3.Status != PromptStatus.OK) return;
+                PromptPointResult r4 = ed.GetPoint(ppo4);
+                if (r4.Status != PromptStatus.OK) return;
+                Point3d pt1 = r1.Value;
+                Point3d pt2 = r2.Value;
+                Point3d pt3 = r3.Value;
+                Point3d pt4 = r4.Value;
 
                 double initJumperL = pt1.DistanceTo(pt2);     //跳间距
                 // The ring is built level at junH below pt1 and tilted with the arm, so junH ends

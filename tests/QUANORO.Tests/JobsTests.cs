@@ -78,6 +78,19 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void JumperString_ACancelledPointDrawsNothing()
+        {
+            // Only the first hanging point is given; the second prompt is cancelled.
+            Document doc = Drawing.Fresh("0,0,0");
+            using (FmJumper form = new FmJumper())
+            {
+                foreach (string box in new[] { "ArmL", "HengL", "JunH", "JunL", "JunW", "JunR", "SplitNum", "SplitSpace", "DownL", "TubeL", "Space" }) form.Controls["txt" + box].Text = "2";
+                typeof(FmJumper).GetMethod("btnDraw_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+            Assert.Empty(ModelSpace(doc.Database));
+        }
+
+        [Fact]
         public void ExDic_SetExDicIsReadBackAsGapSphereReadsIt_AndARepeatReplacesIt()
         {
             Document doc = Drawing.Fresh();
