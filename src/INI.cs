@@ -16,7 +16,7 @@ namespace QUANORO
         ///  <param name="filePath">filePath INI文件路径，如果指定的是INI文件名，则必须位于WINDOWS目录下</param>
         /// <returns>非零表示成功，零表示失败</returns>
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        private static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         /// <summary>
         /// 读藏式配置文件

@@ -65,8 +65,8 @@ long GetPrivateProfileString(const char *section, const char *key, const char *d
     return (long)strlen(ret);
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *val,
-                               const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *val,
+                              const char *path)
 {
     char line[4096], copy[4096];
     size_t cap = 1 << 16, len = 0;
