@@ -172,17 +172,19 @@ namespace QUANORO
                 PointList points = new PointList();
                 if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    StreamReader sr = new StreamReader(openFileDialog.FileName);
-                    string line;
-                    string[] str = new string[] { "" };
-                    while ((line = sr.ReadLine()) != null)
+                    using (StreamReader sr = new StreamReader(openFileDialog.FileName))
                     {
-                        str = line.Split(new char[] { ',' });
-                        // Lines whose first comma field is empty are skipped. Fields 2, 3 and 4
-                        // are read as X, Y and Z, so a line must have at least five fields.
-                        if (str[0] != "")
+                        string line;
+                        string[] str = new string[] { "" };
+                        while ((line = sr.ReadLine()) != null)
                         {
-                            points.pointList.Add(new Point(float.Parse(str[2]), float.Parse(str[3]), float.Parse(str[4])));
+                            str = line.Split(new char[] { ',' });
+                            // Lines whose first comma field is empty are skipped. Fields 2, 3 and 4
+                            // are read as X, Y and Z, so a line must have at least five fields.
+                            if (str[0] != "")
+                            {
+                                points.pointList.Add(new Point(float.Parse(str[2]), float.Parse(str[3]), float.Parse(str[4])));
+                            }
                         }
                     }
                     // Triangulation runs over every point read. A null result means no mesh is
@@ -191,9 +193,9 @@ namespace QUANORO
                     TriangleList tris = tri.Triangle_const();
                     if (tris != null)
                     {
-                        DocumentLock docLock = Acad.DocumentManager.MdiActiveDocument.LockDocument();
                         Document doc = Acad.DocumentManager.MdiActiveDocument;
                         Database db = doc.Database;
+                        using (doc.LockDocument())
                         using (Transaction trans = db.TransactionManager.StartTransaction())
                         {
                             BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
@@ -1285,20 +1287,24 @@ namespace QUANORO
                 {
                     IWorkbook wk = null;
                     FileStream fs = null;
-                    fs = new FileStream(opj.FileName, FileMode.Open, FileAccess.Read);
-                    // The workbook type is chosen by extension. ".xlsx" is tested first, because
-                    // ".xls" is also a substring of ".xlsx".
-                    if (opj.FileName.IndexOf(".xlsx") > 0) // 2007版本
-                        wk = new XSSFWorkbook(fs);
-                    else if (opj.FileName.IndexOf(".xls") > 0) // 2003版本 
-                        wk = new HSSFWorkbook(fs);
+                    // The workbook is read whole into memory, so the file is closed as soon as it
+                    // is made, whatever follows.
+                    using (fs = new FileStream(opj.FileName, FileMode.Open, FileAccess.Read))
+                    {
+                        // The workbook type is chosen by extension. ".xlsx" is tested first, because
+                        // ".xls" is also a substring of ".xlsx".
+                        if (opj.FileName.IndexOf(".xlsx") > 0) // 2007版本
+                            wk = new XSSFWorkbook(fs);
+                        else if (opj.FileName.IndexOf(".xls") > 0) // 2003版本 
+                            wk = new HSSFWorkbook(fs);
+                    }
                     if (wk != null)
                     {
                         ISheet ws = wk.GetSheet("Sheet1");
-                        // Exactly 40 holes are read. Hole i uses row 2i+1 for its id, elevation,
-                        // X, Y and layer depths, and row 2i+2 for the layer names. Hole 0 uses
-                        // rows 1 and 2.
-                        for (int i = 0; i < 40; i++)
+                        // Up to 40 holes are read, ending at the first missing row. Hole i uses
+                        // row 2i+1 for its id, elevation, X, Y and layer depths, and row 2i+2 for
+                        // the layer names. Hole 0 uses rows 1 and 2.
+                        for (int i = 0; i < 40 && ws.GetRow(2 * i + 1) != null; i++)
                         {
                             DrillHole d = new DrillHole();
                             d.ID = ws.GetRow(2 * i + 1).GetCell(0).StringCellValue;
@@ -1307,9 +1313,10 @@ namespace QUANORO
                             d.Y = ws.GetRow(2 * i + 1).GetCell(3).NumericCellValue;
                             int c = 4;
                             d.GeoLayers = new List<GeoLayer>();
-                            // Layer depths start in column 4 and continue until a cell holds zero
-                            // or less. The soil name sits in the same column on the row below.
-                            while (ws.GetRow(2 * i + 1).GetCell(c).NumericCellValue > 0)
+                            // Layer depths start in column 4 and continue until a cell is missing or
+                            // holds zero or less. The soil name sits in the same column on the row
+                            // below.
+                            while (ws.GetRow(2 * i + 1).GetCell(c) != null && ws.GetRow(2 * i + 1).GetCell(c).NumericCellValue > 0)
                             {
                                 GeoLayer gl = new GeoLayer();
                                 gl.Depth = ws.GetRow(2 * i + 1).GetCell(c).NumericCellValue;
@@ -1337,9 +1344,9 @@ namespace QUANORO
                             }
                             // The document is locked and a transaction is opened for each hole,
                             // and each hole is drawn and committed on its own.
-                            DocumentLock docLock = Acad.DocumentManager.MdiActiveDocument.LockDocument();
                             Document doc = Acad.DocumentManager.MdiActiveDocument;
                             Database db = doc.Database;
+                            using (doc.LockDocument())
                             using (Transaction trans = db.TransactionManager.StartTransaction())
                             {
                                 BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
@@ -1777,13 +1784,13 @@ namespace QUANORO
         {
             if (Common.Authority.Validated())
             {
-                DocumentLock docLock = Acad.DocumentManager.MdiActiveDocument.LockDocument();
                 Document doc = Acad.DocumentManager.MdiActiveDocument;
 
                 //在当前数据库的中创建曲线 
                 Database db = doc.Database;
                 ObjectId objId = new ObjectId();
                 //创建一个事务管理器
+                using (doc.LockDocument())
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     //读模式打开BlockTable
@@ -1796,10 +1803,13 @@ namespace QUANORO
                     // The prompt asks for K in units of 1e-3.
                     PromptDoubleOptions p_k = new PromptDoubleOptions("请输入连续档K值(1e-3)");
                     PromptDoubleResult pr_k = ed.GetDouble(p_k);
+                    if (pr_k.Status != PromptStatus.OK) return;
                     PromptPointOptions pt_small = new PromptPointOptions("选择小号侧挂点");
                     PromptPointResult ptr_small = ed.GetPoint(pt_small);
+                    if (ptr_small.Status != PromptStatus.OK) return;
                     PromptPointOptions pt_big = new PromptPointOptions("选择大号侧挂点");
                     PromptPointResult ptr_big = ed.GetPoint(pt_big);
+                    if (ptr_big.Status != PromptStatus.OK) return;
                     objId = Draw.CatenaryK(ptr_small.Value, ptr_big.Value, pr_k.Value);
 
                     trans.Commit();
