@@ -696,13 +696,13 @@ namespace QUANORO
             Length.Add(this.StringLen2 * cosB);
             YTS.Add(0);
             // Points that coincide with the next boundary or lie beyond it are dropped, starting
-            // from the end, so Length stays strictly decreasing; a dropped point's load is added to
-            // that boundary.
+            // from the end, so Length stays strictly decreasing; a coinciding point's load is added
+            // to that boundary.
             for (int i = Length.Count; i > 1; i -- )
             {
                 if (Length[i-2] <= Length[i-1])
                 {
-                    YTS[i - 2] += YTS[i - 1];
+                    if (Length[i - 2] == Length[i - 1]) YTS[i - 2] += YTS[i - 1];
                     Length.RemoveAt(i - 1);
                     YTS.RemoveAt(i - 1);
                 }
