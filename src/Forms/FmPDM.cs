@@ -81,7 +81,16 @@ namespace QUANORO.Forms
         {
             // Opens the source file, then locks and uses the editor of the active document. This
             // only works if the document just opened becomes the active one.
-            Autodesk.AutoCAD.ApplicationServices.Document AcDoc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.Open(sourcePath, false);
+            // A file that cannot be opened is reported like any other failure.
+            Autodesk.AutoCAD.ApplicationServices.Document AcDoc;
+            try
+            {
+                AcDoc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.Open(sourcePath, false);
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
             Autodesk.AutoCAD.ApplicationServices.DocumentLock docLock = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockDocument();
             Autodesk.AutoCAD.EditorInput.Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
             Autodesk.AutoCAD.DatabaseServices.Database db = AcDoc.Database;
@@ -97,7 +106,7 @@ namespace QUANORO.Forms
             #region 删除框
                 // A drawing with nothing selectable is reported as a failure.
                 if (psr1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
-                    return "图面为空";
+                    throw new Exception("图面为空");
                 List<Autodesk.AutoCAD.DatabaseServices.Entity> frames = new List<Autodesk.AutoCAD.DatabaseServices.Entity>();
                 foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId item in psr1.Value.GetObjectIds())
                 {
@@ -152,7 +161,8 @@ namespace QUANORO.Forms
 
                 // Each edge window is a strip 27 units across, running from 2 outside the frame
                 // line to 25 inside it. psr6 is a 250 × 110 box to the left of and above the
-                // lower-right corner. All windows are taken before anything is erased.
+                // lower-right corner. All windows are taken before anything is erased, so a line
+                // lying in two windows is met again, already erased, and is skipped then.
                 Autodesk.AutoCAD.EditorInput.PromptSelectionResult psr2 = ed.SelectWindow(framePoint1 + new Autodesk.AutoCAD.Geometry.Vector3d(-2, -2, 0), framePoint3 + new Autodesk.AutoCAD.Geometry.Vector3d(25, 2, 0));
                 Autodesk.AutoCAD.EditorInput.PromptSelectionResult psr3 = ed.SelectWindow(framePoint3 + new Autodesk.AutoCAD.Geometry.Vector3d(-2, 2, 0), framePoint4 + new Autodesk.AutoCAD.Geometry.Vector3d(2, -25, 0));
                 Autodesk.AutoCAD.EditorInput.PromptSelectionResult psr4 = ed.SelectWindow(framePoint4 + new Autodesk.AutoCAD.Geometry.Vector3d(-25, 2, 0), framePoint2 + new Autodesk.AutoCAD.Geometry.Vector3d(2, -2, 0));
@@ -176,7 +186,7 @@ namespace QUANORO.Forms
                     foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId item in psr3.Value.GetObjectIds())
                     {
                         Autodesk.AutoCAD.DatabaseServices.Entity line = trans.GetObject(item, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                        if (line.Layer == "DXF_FRAME")
+                        if (line.Layer == "DXF_FRAME" && !item.IsErased)
                             line.Erase();
                     }
                 }
@@ -186,7 +196,7 @@ namespace QUANORO.Forms
                     foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId item in psr4.Value.GetObjectIds())
                     {
                         Autodesk.AutoCAD.DatabaseServices.Entity line = trans.GetObject(item, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                        if (line.Layer == "DXF_FRAME")
+                        if (line.Layer == "DXF_FRAME" && !item.IsErased)
                             line.Erase();
                     }
                 }
@@ -196,7 +206,7 @@ namespace QUANORO.Forms
                     foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId item in psr5.Value.GetObjectIds())
                     {
                         Autodesk.AutoCAD.DatabaseServices.Entity line = trans.GetObject(item, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                        if (line.Layer == "DXF_FRAME")
+                        if (line.Layer == "DXF_FRAME" && !item.IsErased)
                             line.Erase();
                     }
                 }
@@ -206,7 +216,7 @@ namespace QUANORO.Forms
                     foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId item in psr6.Value.GetObjectIds())
                     {
                         Autodesk.AutoCAD.DatabaseServices.Entity line = trans.GetObject(item, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                        if (line.Layer == "DXF_FRAME")
+                        if (line.Layer == "DXF_FRAME" && !item.IsErased)
                             line.Erase();
                     }
                 }
@@ -215,6 +225,7 @@ namespace QUANORO.Forms
                 // still ends in CloseAndDiscard, so neither the source nor a dwg is written to
                 // disk.
                 trans.Commit();
+                trans.Dispose();
                 trans = db.TransactionManager.StartTransaction();
                 //2、导入图框
                 Draw.ImportBlocksFrmDwg(db, Common.Base.FrameBlockPath, frameType);
@@ -289,6 +300,7 @@ namespace QUANORO.Forms
                 tstyle.BigFontFileName = "hztxt.shx";
 
                 trans.Commit();
+                trans.Dispose();
 
                 // The lock is released before the document is closed and saved under the .dwg
                 // path.
@@ -298,9 +310,10 @@ namespace QUANORO.Forms
             }
             catch (Exception ex)
             {
-                // Partial work is committed and then thrown away by CloseAndDiscard. The exception
-                // message becomes the log entry.
-                trans.Commit();
+                // The transaction, which may already be committed, is ended without committing
+                // again, and CloseAndDiscard throws the partial work away. The exception message
+                // becomes the log entry.
+                trans.Dispose();
 
                 docLock.Dispose();
                 AcDoc.CloseAndDiscard();

@@ -284,6 +284,24 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void PDMTK_ChangeFrameReportsAnEmptyUnreadableOrUnsavableDxfAndClosesIt()
+        {
+            Document fresh = Drawing.Fresh();
+            string empty = Path.Combine(Path.GetTempPath(), "pdm-empty.dxf"), bad = Path.Combine(Path.GetTempPath(), "pdm-bad.dxf");
+            File.WriteAllText(empty, "");
+            File.WriteAllText(bad, "NOT A DRAWING\n");
+            string sheet = WriteA3Sheet("pdm.dxf", "DXF_FRAME"), unsavable = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "pdm.dwg");
+            MethodInfo changeFrame = typeof(Forms.FmPDM).GetMethod("ChangeFrame", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            using (Forms.FmPDM form = new Forms.FmPDM())
+                foreach (string[] paths in new[] { new[] { empty, empty + ".dwg" }, new[] { bad, bad + ".dwg" }, new[] { sheet, unsavable } })
+                {
+                    Assert.NotEqual("", changeFrame.Invoke(form, new object[] { paths[0], paths[1], 2023, 11 }));
+                    Assert.Same(fresh, Application.DocumentManager.MdiActiveDocument);
+                }
+        }
+
+        [Fact]
         public void yyy_PlineJigDrawsLinesAndATangentArcAndUndoes()
         {
             Drawing.Fresh("0,0", "10,0", "5,5", "Undo", "Arc", "20,10", "");
