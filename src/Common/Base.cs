@@ -410,15 +410,18 @@ namespace QUANORO.Common
         /// <param name="m"></param>
         public static void DWGS2Z(string sourcePath, string destPath, double y, double m)
         {
+            Document doc = null;
+            DocumentLock docLock = null;
+            Transaction trans = null;
             try
             {
-                // Any failure is only shown as a message box. The opened document and its
-                // transaction are left as they were.
-                Document doc = Application.DocumentManager.Open(sourcePath, false);
-                DocumentLock docLock = doc.LockDocument();
+                // Any failure is shown as a message box, after the transaction, the lock and the
+                // opened document have been released without saving.
+                doc = Application.DocumentManager.Open(sourcePath, false);
+                docLock = doc.LockDocument();
                 Autodesk.AutoCAD.EditorInput.Editor editor_sb = doc.Editor;//图形编辑器
                 Database db = doc.Database;//数据库交互
-                Transaction trans = db.TransactionManager.StartTransaction();               
+                trans = db.TransactionManager.StartTransaction();               
                 ViewTableTools.ZoomExtens(editor_sb); //缩放至全图
                 editor_sb.Regen();
                 // Only the current space is processed, which in a drawing just opened is usually
@@ -436,7 +439,8 @@ namespace QUANORO.Common
                             t.TextString = "竣工图";
                         }
                         // A text of exactly "  年  月" marks the date field. A window 30 wide and 7
-                        // high next to it is searched for the numeric year and month texts.
+                        // high next to it is searched for the numeric year and month texts; an
+                        // empty window leaves the date as it is.
                         if (t.TextString == "  年  月")
                         {
                             Point3d atk_pt = t.Position;
@@ -444,7 +448,7 @@ namespace QUANORO.Common
                             Point3d end_pt_1 = atk_pt.Add(new Vector3d(-30, 7, 0));
                             PromptSelectionResult psr_txt = editor_sb.SelectWindow(atk_pt, end_pt_1); //框选区域
                             SelectionSet sst_txt = psr_txt.Value; //图框选取结果集
-                            foreach (ObjectId id in sst_txt.GetObjectIds())
+                            foreach (ObjectId id in psr_txt.Status == PromptStatus.OK ? sst_txt.GetObjectIds() : new ObjectId[0])
                             {
                                 Entity obj = trans.GetObject(id, OpenMode.ForWrite) as Entity;
                                 string type2 = obj.GetType().Name;
@@ -507,6 +511,9 @@ namespace QUANORO.Common
             }
             catch
             {
+                trans?.Dispose();
+                docLock?.Dispose();
+                doc?.CloseAndDiscard();
                 MessageBox.Show("转换出错");
             }
         }
@@ -525,7 +532,16 @@ namespace QUANORO.Common
         /// <returns></returns>
         public static string DWGS2Znew(string sourcePath, string destPath, int y, int m)
         {
-            Document doc = Application.DocumentManager.Open(sourcePath, false);
+            // A file that cannot be opened is reported like any other failure.
+            Document doc;
+            try
+            {
+                doc = Application.DocumentManager.Open(sourcePath, false);
+            }
+            catch (System.Exception e)
+            {
+                return e.Message;
+            }
             // The lock and the editor come from MdiActiveDocument rather than doc. The code
             // therefore relies on Open having made the new drawing the active one, so that
             // SelectAll and SelectWindow act on it.
@@ -540,11 +556,11 @@ namespace QUANORO.Common
                 ViewTableTools.ZoomExtens(editor_s); //缩放至全图
                 editor_s.Regen();
                 PromptSelectionResult psr = editor_s.SelectAll();
-                // An empty drawing returns early with the transaction and lock still open and the
-                // document left open.
+                // An empty drawing fails through the catch below, which releases the transaction
+                // and the lock and closes the document.
                 if (psr.Status != PromptStatus.OK) //图面为空
                 {
-                    return "图面为空";
+                    throw new System.Exception("图面为空");
                 }
 
                 //又改新图框，判断是否为新图
@@ -1038,10 +1054,10 @@ namespace QUANORO.Common
             }
             catch (System.Exception e)
             {
-                // On failure the transaction is committed and the document closed without saving,
-                // so the source file is not changed. The error message is returned to the batch
-                // caller.
-                trans.Commit();
+                // On failure the transaction, which may already be committed, is disposed without
+                // committing again, and the document is closed without saving, so the source file
+                // is not changed. The error message is returned to the batch caller.
+                trans.Dispose();
                 docLock.Dispose();
                 doc.CloseAndDiscard();
                 return e.Message;
@@ -1072,9 +1088,8 @@ namespace QUANORO.Common
                     }
                     else
                     {
-                        // This File.Copy does not overwrite, so a second run into the same folder
-                        // throws out of FolderS2Z.
-                        File.Copy(file.FullName, disFolder.FullName + @"\" + newname);
+                        // A second run into the same folder overwrites the earlier copy.
+                        File.Copy(file.FullName, disFolder.FullName + @"\" + newname, true);
                     }
                 }
             }
@@ -1113,13 +1128,13 @@ namespace QUANORO.Common
                     {
                         try
                         {
-                            // Non-dwg files are copied over any existing file, and copy failures
-                            // are ignored.
+                            // Non-dwg files are copied over any existing file, and a copy failure
+                            // is listed with the conversion failures.
                             File.Copy(file.FullName, disFolder.FullName + @"\" + newname, true);
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-
+                            errors.Add(file.Name + " - 转换失败 - " + e.Message);
                         }
                         
                     }

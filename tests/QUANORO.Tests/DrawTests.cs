@@ -269,6 +269,19 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void S2Znew_DWGS2ZnewReportsAnUnreadableOrUnsavableDrawingAndClosesIt()
+        {
+            Document fresh = Drawing.Fresh();
+            string bad = Path.Combine(Path.GetTempPath(), "S102S-01.dwg");
+            File.WriteAllText(bad, "NOT A DRAWING\n");
+            string sheet = WriteA3Sheet("S101S-01.dwg", "0"), unsavable = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "S101Z-01.dwg");
+
+            Assert.NotEqual("", Base.DWGS2Znew(bad, bad + ".out", 2024, 5));
+            Assert.NotEqual("", Base.DWGS2Znew(sheet, unsavable, 2024, 5));
+            Assert.Same(fresh, Application.DocumentManager.MdiActiveDocument);
+        }
+
+        [Fact]
         public void PDMTK_ChangeFrameReplacesTheDxfFrameLinesWithTheA3Block()
         {
             Drawing.Fresh();

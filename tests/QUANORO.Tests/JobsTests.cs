@@ -326,6 +326,8 @@ namespace QUANORO.Tests
                 "TEXT pos=200,10,0 height=3 text=S1234S-01",
                 "MTEXT loc=300,40,0 height=3 contents=S1234S-02",
             });
+            // A date field too tall for its own search window, which then selects nothing.
+            File.WriteAllLines(Path.Combine(dir, "S1235S-01.dwg"), new[] { "TEXT pos=100,10,0 height=10 text=\"  年  月\"", "TEXT pos=200,10,0 height=3 text=S1235S-01" });
             File.WriteAllText(Path.Combine(dir, "S1234S-01.pdf"), "pdf");
             File.WriteAllText(Path.Combine(dir, "readme.txt"), "");
 
@@ -340,9 +342,12 @@ namespace QUANORO.Tests
             List<Entity> ms = ModelSpace(db);
             Assert.Equal(new[] { "竣工图", "  年  月", "2024", "5", "S1234Z-01" }, ms.OfType<DBText>().Select(t => t.TextString));
             Assert.Equal("S1234Z-02", ms.OfType<MText>().Single().Text);
+            db = new Database(false, true);
+            db.ReadDwgFile(done + "S1235Z-01.dwg", FileShare.Read, true, "");
+            Assert.Equal(new[] { "  年  月", "S1235Z-01" }, ModelSpace(db).OfType<DBText>().Select(t => t.TextString));
             Directory.Delete(dir, true);
             if (Directory.Exists(done)) Directory.Delete(done, true);
-            else foreach (string f in new[] { "S1234Z-01.pdf", "S1234Z-01.dwg" }) File.Delete(done + f);
+            else foreach (string f in new[] { "S1234Z-01.pdf", "S1234Z-01.dwg", "S1235Z-01.dwg" }) File.Delete(done + f);
         }
 
         [Fact]
