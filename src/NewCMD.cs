@@ -795,7 +795,7 @@ namespace QUANORO
                     }
                     Extents3d ext = new Extents3d();
                     // If the extents cannot be computed, ext keeps its default value. The size
-                    // then matches no frame, and the document is closed below.
+                    // then matches no frame, and the command stops below.
                     try
                     {
                         ext = Draw.GetExtents(ls);
@@ -820,13 +820,13 @@ namespace QUANORO
                             break;
                         }
                     }
-                    // When no known frame size matches, the changes are committed and the document
-                    // is closed without saving.
+                    // When no known frame size matches, the command stops and says so. The user's
+                    // drawing stays open, with nothing changed.
                     if (pltName == "")
                     {
                         trans.Commit();
                         docLock.Dispose();
-                        doc.CloseAndDiscard();
+                        ed.WriteMessage("\n非标准图框");
                         return;
                     }
                     List<Entity> ed1 = new List<Entity>();
