@@ -282,6 +282,19 @@ namespace QUANORO.Tests
         }
 
         [Fact]
+        public void S2Znew_DWGS2ZnewReportsAnUnreadableOrUnsavableDrawingAndClosesIt()
+        {
+            Document fresh = Drawing.Fresh();
+            string bad = Path.Combine(Path.GetTempPath(), "S102S-01.dwg");
+            File.WriteAllText(bad, "NOT A DRAWING\n");
+            string sheet = WriteA3Sheet("S101S-01.dwg", "0"), unsavable = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "S101Z-01.dwg");
+
+            Assert.NotEqual("", Base.DWGS2Znew(bad, bad + ".out", 2024, 5));
+            Assert.NotEqual("", Base.DWGS2Znew(sheet, unsavable, 2024, 5));
+            Assert.Same(fresh, Application.DocumentManager.MdiActiveDocument);
+        }
+
+        [Fact]
         public void PDMTK_ChangeFrameReplacesTheDxfFrameLinesWithTheA3Block()
         {
             Drawing.Fresh();
@@ -294,6 +307,24 @@ namespace QUANORO.Tests
             // ChangeFrame erases only DXF_FRAME entities, so the old title-block text stays.
             ms.RemoveAll(e => e is DBText t && t.TextString == "旧图签");
             AssertA3FrameSwapped(ms, "2023", "11");
+        }
+
+        [Fact]
+        public void PDMTK_ChangeFrameReportsAnEmptyUnreadableOrUnsavableDxfAndClosesIt()
+        {
+            Document fresh = Drawing.Fresh();
+            string empty = Path.Combine(Path.GetTempPath(), "pdm-empty.dxf"), bad = Path.Combine(Path.GetTempPath(), "pdm-bad.dxf");
+            File.WriteAllText(empty, "");
+            File.WriteAllText(bad, "NOT A DRAWING\n");
+            string sheet = WriteA3Sheet("pdm.dxf", "DXF_FRAME"), unsavable = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "pdm.dwg");
+            MethodInfo changeFrame = typeof(Forms.FmPDM).GetMethod("ChangeFrame", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            using (Forms.FmPDM form = new Forms.FmPDM())
+                foreach (string[] paths in new[] { new[] { empty, empty + ".dwg" }, new[] { bad, bad + ".dwg" }, new[] { sheet, unsavable } })
+                {
+                    Assert.NotEqual("", changeFrame.Invoke(form, new object[] { paths[0], paths[1], 2023, 11 }));
+                    Assert.Same(fresh, Application.DocumentManager.MdiActiveDocument);
+                }
         }
 
         [Fact]
