@@ -824,13 +824,12 @@ namespace QUANORO
                             break;
                         }
                     }
-                    // When no known frame size matches, the command stops and says so. The user's
-                    // drawing stays open, with nothing changed.
+                    // When no known frame size matches, the command stops. The user's drawing
+                    // stays open, with nothing changed.
                     if (pltName == "")
                     {
                         trans.Commit();
                         docLock.Dispose();
-                        ed.WriteMessage("\n非标准图框");
                         return;
                     }
                     List<Entity> ed1 = new List<Entity>();
