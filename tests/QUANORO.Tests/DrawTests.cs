@@ -12,7 +12,7 @@ using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
-    /// <summary>Issue 3: QUANORO.Draw and the jobs that stand on it.</summary>
+    /// <summary>QUANORO.Draw and the jobs that stand on it.</summary>
     public class DrawTests
     {
         private static T Open<T>(ObjectId id) where T : DBObject

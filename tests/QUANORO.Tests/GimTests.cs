@@ -13,7 +13,7 @@ using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
-    /// <summary>Issue 5: GIM package import (GIMPKGT), string import (GIMString2) and tower .mod (tower-mod).</summary>
+    /// <summary>GIM package import (GIMPKGT), string import (GIMString2) and tower .mod (tower-mod).</summary>
     public class GimTests
     {
         const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;

@@ -12,7 +12,7 @@ using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
-    /// <summary>Issue 7: the JiuBei, MaoTou, GanZi and MG dialogs and their Draw outlines.</summary>
+    /// <summary>The JiuBei, MaoTou, GanZi and MG dialogs and their Draw outlines.</summary>
     public class OutlineTests
     {
         // Fills the form's boxes in order, clicks its button, and returns the model-space entities.

@@ -12,7 +12,7 @@ using static QUANORO.Tests.Drawing;
 
 namespace QUANORO.Tests
 {
-    /// <summary>Issue 10: FmTensionString.</summary>
+    /// <summary>FmTensionString.</summary>
     public class TensionStringTests
     {
         // Fills the boxes ("key=value", keys as the INI keys), clicks Draw, returns the model-space lines.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace QUANORO.Tests
 {
-    /// <summary>Issue 4: the TIN TJDX draws from a .dat survey file.</summary>
+    /// <summary>The TIN TJDX draws from a .dat survey file.</summary>
     public class TinTests
     {
         // Reads a .dat file exactly as TJDX does (NewCMD.TriangleNet).

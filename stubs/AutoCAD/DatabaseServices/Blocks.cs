@@ -17,7 +17,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         // 估算字宽: 汉字等全角字为字高, 其余 0.7 倍字高
         internal static double Width(string s, double height) => (s ?? "").Sum(c => c >= 0x2E80 ? 1.0 : 0.7) * height;
 
-        // 以 o 为参照点的文字框: 框左下角相对 o 偏 (dx, dy) (以宽高计)
+        // 以 o 为参照点的文字框: 框左下角相对 o 偏 (fx·宽, fy·高)
         internal static Extents3d Box(Point3d o, Vector3d x, Vector3d y, double w, double h, double fx, double fy)
         {
             Point3d p = o + x * (w * fx) + y * (h * fy);

@@ -15,7 +15,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly Dictionary<long, DBObject> objects = new Dictionary<long, DBObject>();
         internal long seed = 1;
         internal readonly List<Transaction> transactions = new List<Transaction>();
-        internal TransactionManager tm;   // ApplicationServices 可换成文档的事务管理器 (共用同一事务栈)
+        internal TransactionManager tm;   // 首次取 TransactionManager 时建立
         internal BlockTable blocks;
         internal LayerTable layers;
         internal TextStyleTable styles;
