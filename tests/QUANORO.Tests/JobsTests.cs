@@ -17,7 +17,7 @@ using static QUANORO.Tests.Drawing;
 namespace QUANORO.Tests
 {
     /// <summary>The jobs no other test file takes: jumper-string, xlx-distance, point-to-line, S2Z, ModBlockRef,
-    /// and the public calls of XData, ExDic, INI, GaussRadom, Loop, Class1, RevitLiang.Base, SharpSTL/ChuanSolid, Base.</summary>
+    /// and the public calls of XData, ExDic, INI, GaussRadom, Loop, EntityTools, RevitLiang.Base, SharpSTL/ChuanSolid, Base.</summary>
     public class JobsTests
     {
         static readonly Assembly Q = typeof(Base).Assembly;
@@ -94,7 +94,7 @@ namespace QUANORO.Tests
         public void ExDic_SetExDicIsReadBackAsGapSphereReadsIt_AndARepeatReplacesIt()
         {
             Document doc = Drawing.Fresh();
-            ObjectId id = Class1.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
+            ObjectId id = EntityTools.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
                 Entity e = (Entity)tr.GetObject(id, OpenMode.ForWrite);
@@ -113,7 +113,7 @@ namespace QUANORO.Tests
         public void XData_AddXdataRegistersTheAppAndGetXDataListAndGETXDATAGiveItBack()
         {
             Document doc = Drawing.Fresh();
-            ObjectId id = Class1.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
+            ObjectId id = EntityTools.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
             Assert.True(XData.AddXdata(id, "QUANORO", "K1"));
 
             Assert.Equal(new object[] { "QUANORO", "K1" }, new XData().GetXDataList(ModelSpace(doc.Database).Single()));
@@ -134,7 +134,7 @@ namespace QUANORO.Tests
         public void XData_AddStringStoresTheStringUnderTheRegisteredApp()
         {
             Document doc = Drawing.Fresh();
-            ObjectId id = Class1.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
+            ObjectId id = EntityTools.AddLine(Point3d.Origin, new Point3d(1, 0, 0));
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
                 XData.RegAppTable(doc.Database, tr, "QUANORO");
@@ -196,10 +196,10 @@ namespace QUANORO.Tests
         }
 
         [Fact]
-        public void Class1_AddLineDrawsTheLineInModelSpace()
+        public void EntityTools_AddLineDrawsTheLineInModelSpace()
         {
             Document doc = Drawing.Fresh();
-            ObjectId id = Class1.AddLine(new Point3d(1, 2, 3), new Point3d(4, 6, 3));
+            ObjectId id = EntityTools.AddLine(new Point3d(1, 2, 3), new Point3d(4, 6, 3));
             Line line = Assert.IsType<Line>(ModelSpace(doc.Database).Single());
             Assert.Equal(id, line.ObjectId);
             Assert.Equal(5, line.Length, 9);

@@ -3,7 +3,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace QUANORO
 {
-    public class Class1
+    public class EntityTools
     {
         /// <summary>
         /// Adds an entity to model space of the working database in its own transaction and returns
@@ -28,8 +28,7 @@ namespace QUANORO
         public static ObjectId AddLine(Point3d startPt,Point3d endPt)
         {
             Line line = new Line(startPt,endPt);
-            ObjectId  objID=AppendEntity(line );
-            return objID;
+            return AppendEntity(line);
 
         }
     }
