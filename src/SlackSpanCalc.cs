@@ -122,9 +122,9 @@ namespace QUANORO
                 LoadRes.Add(weather[i]);
             }
             G1 = this.WireWeight * Project.G;
-            // The ice load uses the ring area pi*b*(d+b), multiplied by the density xx.row and by
+            // The ice load uses the ring area pi*b*(d+b), multiplied by the density CalcTools.IceDensity and by
             // g, and divided by 1000 to give a load per unit length.
-            G2 = xx.row * Math.PI * LoadRes[0] * (this.d + LoadRes[0])*Project.G/1000;
+            G2 = CalcTools.IceDensity * Math.PI * LoadRes[0] * (this.d + LoadRes[0])*Project.G/1000;
             // Vertical load (wire plus ice) and wind load are combined as the two legs of a right
             // triangle.
             LoadRes.Add(Math.Sqrt(Math.Pow((G1 + G2), 2) + Math.Pow(WireWindPressure (LoadRes[0], LoadRes[1]), 2)) / cosB);
@@ -664,15 +664,15 @@ namespace QUANORO
             // its position.
             if (CL[0][0] > CL[0][2])
             {
-                xx.swap(ref CL[0][0], ref CL[0][1]);
-                xx.swap(ref CL[1][0], ref CL[1][1]);
-                xx.swap(ref CL[0][0], ref CL[0][2]);
-                xx.swap(ref CL[1][0], ref CL[1][2]);
+                CalcTools.swap(ref CL[0][0], ref CL[0][1]);
+                CalcTools.swap(ref CL[1][0], ref CL[1][1]);
+                CalcTools.swap(ref CL[0][0], ref CL[0][2]);
+                CalcTools.swap(ref CL[1][0], ref CL[1][2]);
             }
             else if (CL[0][1] > CL[0][2])
             {
-                xx.swap(ref CL[0][1], ref CL[0][2]);
-                xx.swap(ref CL[1][1], ref CL[1][2]);
+                CalcTools.swap(ref CL[0][1], ref CL[0][2]);
+                CalcTools.swap(ref CL[1][1], ref CL[1][2]);
             }
 
             int[] lead = new int[2];
