@@ -1770,7 +1770,7 @@ namespace QUANORO
                 if (doc != null)
                 {
                     Editor ed = doc.Editor;
-                    Form1 newDlg = new Form1();
+                    FmSlackSpan newDlg = new FmSlackSpan();
                     // A new form is created on every call, so it is never visible yet here.
                     if (!newDlg.Visible)
                         newDlg.Show();

@@ -11,9 +11,9 @@ namespace QUANORO
     /// 孤立档(GLD)：输入导线、档距、两端绝缘子串(小号侧为串1)和气象条件；取两挂点后由 SlackSpanCalc
     /// 求控制条件及高温时的张力与档中弧垂，在两挂点间画三维悬链线。
     /// </summary>
-    public partial class Form1 : Form
+    public partial class FmSlackSpan : Form
     {
-        public Form1()
+        public FmSlackSpan()
         {
             InitializeComponent();
             pgWire.SelectedObject = new Wire();

@@ -1,6 +1,6 @@
 namespace QUANORO
 {
-    partial class Form1
+    partial class FmSlackSpan
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -131,7 +131,7 @@ namespace QUANORO
             this.lblResult.Size = new System.Drawing.Size(360, 36);
             this.lblResult.TabIndex = 2;
             // 
-            // Form1
+            // FmSlackSpan
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -140,7 +140,7 @@ namespace QUANORO
             this.Controls.Add(this.btnDraw);
             this.Controls.Add(this.tabInputs);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
-            this.Name = "Form1";
+            this.Name = "FmSlackSpan";
             this.Text = "孤立档";
             this.tabInputs.ResumeLayout(false);
             this.tabWire.ResumeLayout(false);
