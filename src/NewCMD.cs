@@ -524,37 +524,37 @@ namespace QUANORO
                         DBObject dbo2 = trans.GetObject(Res2.ObjectId, OpenMode.ForRead);
                         if (dbo1.GetType() == typeof(Polyline3d) && dbo2.GetType() == typeof(Polyline3d))
                         {
-                            Polyline3d xx1 = (Polyline3d)trans.GetObject(Res1.ObjectId, OpenMode.ForRead);
-                            Polyline3d xx2 = (Polyline3d)trans.GetObject(Res2.ObjectId, OpenMode.ForRead);
-                            if (xx1 != null & xx2 != null)
+                            Polyline3d wire1 = (Polyline3d)trans.GetObject(Res1.ObjectId, OpenMode.ForRead);
+                            Polyline3d wire2 = (Polyline3d)trans.GetObject(Res2.ObjectId, OpenMode.ForRead);
+                            if (wire1 != null & wire2 != null)
                             {
                                 Point3d p1 = Point3d.Origin;
                                 Point3d p2 = Point3d.Origin;
-                                double dis = Common.Base.MinDistance(xx1, xx2, ref p1, ref p2);
+                                double dis = Common.Base.MinDistance(wire1, wire2, ref p1, ref p2);
                                 Common.Base.DistanceLabel(doc, p1, p2, dis);
                             }
                         }
                         if (dbo1.GetType() == typeof(Line) && dbo2.GetType() == typeof(Polyline3d))
                         {
-                            Line xx1 = (Line)dbo1;
-                            Polyline3d xx2 = (Polyline3d)dbo2;
-                            if (xx1 != null & xx2 != null)
+                            Line line = (Line)dbo1;
+                            Polyline3d wire = (Polyline3d)dbo2;
+                            if (line != null & wire != null)
                             {
                                 Point3d p1 = Point3d.Origin;
                                 Point3d p2 = Point3d.Origin;
-                                double dis = Common.Base.MinDistance(xx2, xx1, ref p1, ref p2);
+                                double dis = Common.Base.MinDistance(wire, line, ref p1, ref p2);
                                 Common.Base.DistanceLabel(doc, p1, p2, dis);
                             }
                         }
                         if (dbo2.GetType() == typeof(Line) && dbo1.GetType() == typeof(Polyline3d))
                         {
-                            Line xx1 = (Line)dbo2;
-                            Polyline3d xx2 = (Polyline3d)dbo1;
-                            if (xx1 != null & xx2 != null)
+                            Line line = (Line)dbo2;
+                            Polyline3d wire = (Polyline3d)dbo1;
+                            if (line != null & wire != null)
                             {
                                 Point3d p1 = Point3d.Origin;
                                 Point3d p2 = Point3d.Origin;
-                                double dis = Common.Base.MinDistance(xx2, xx1, ref p1, ref p2);
+                                double dis = Common.Base.MinDistance(wire, line, ref p1, ref p2);
                                 Common.Base.DistanceLabel(doc, p1, p2, dis);
                             }
                         }
@@ -832,7 +832,7 @@ namespace QUANORO
                         docLock.Dispose();
                         return;
                     }
-                    List<Entity> ed1 = new List<Entity>();
+                    List<Entity> titleEnts = new List<Entity>();
                     // A0 and A1 share one title-block layout, A2 has its own, and every other
                     // sheet name uses the third set of offsets.
                     if (pltName.StartsWith("A0") || pltName.StartsWith("A1"))
@@ -849,7 +849,7 @@ namespace QUANORO
                                 // Lines inside these windows are title-block rulings and stay in
                                 // place. Every other entity is collected so it can be moved aside.
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult2.Status == PromptStatus.OK && PsResult2.Value.Count > 0)
@@ -858,7 +858,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult3.Status == PromptStatus.OK && PsResult3.Value.Count > 0)
@@ -867,7 +867,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult4.Status == PromptStatus.OK && PsResult4.Value.Count > 0)
@@ -876,7 +876,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                     }
@@ -892,7 +892,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult2.Status == PromptStatus.OK && PsResult2.Value.Count > 0)
@@ -901,7 +901,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult3.Status == PromptStatus.OK && PsResult3.Value.Count > 0)
@@ -910,7 +910,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult4.Status == PromptStatus.OK && PsResult4.Value.Count > 0)
@@ -919,7 +919,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                     }
@@ -935,7 +935,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult2.Status == PromptStatus.OK && PsResult2.Value.Count > 0)
@@ -944,7 +944,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult3.Status == PromptStatus.OK && PsResult3.Value.Count > 0)
@@ -953,7 +953,7 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                         if (PsResult4.Status == PromptStatus.OK && PsResult4.Value.Count > 0)
@@ -962,11 +962,11 @@ namespace QUANORO
                             {
                                 Line line = trans.GetObject(dbobj, OpenMode.ForWrite, true) as Line;
                                 if (line != null) continue;
-                                ed1.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
+                                titleEnts.Add(trans.GetObject(dbobj, OpenMode.ForWrite, true) as Entity);
                             }
                         }
                     }
-                    foreach (Entity e in ed1)
+                    foreach (Entity e in titleEnts)
                     {
                         // The collected title-block content is shifted 200 units to the right. The
                         // erase windows below then do not catch it, and it is shifted back by -200
@@ -1141,9 +1141,9 @@ namespace QUANORO
                             ent.TransformBy(Matrix3d.Displacement(new Vector3d(0, -(ptMax.Y - ptMin.Y + 20), 0)));
                         }
                     }
-                    foreach (Entity ed2 in ed1)
+                    foreach (Entity titleEnt in titleEnts)
                     {
-                        Entity ent = trans.GetObject(ed2.Id, OpenMode.ForWrite, true) as Entity;
+                        Entity ent = trans.GetObject(titleEnt.Id, OpenMode.ForWrite, true) as Entity;
                         // This undoes the 200-unit shift applied earlier. The drawing number is
                         // converted from S- to Z- at the same time.
                         ent.TransformBy(Matrix3d.Displacement(new Vector3d(-200, 0, 0)));
@@ -1195,11 +1195,11 @@ namespace QUANORO
                     trans.AddNewlyCreatedDBObject(m3, true);
                     // The big font of style "hz" is set so that Chinese text using this style can
                     // be displayed.
-                    TextStyleTableRecord t_tbwz = (TextStyleTableRecord)trans.GetObject(tb["hz"], OpenMode.ForWrite, true);
-                    t_tbwz.BigFontFileName = "hztxt.shx";
+                    TextStyleTableRecord t_hz = (TextStyleTableRecord)trans.GetObject(tb["hz"], OpenMode.ForWrite, true);
+                    t_hz.BigFontFileName = "hztxt.shx";
                 }
                 trans.Commit();
-                // The document lock is released only here, after the final commit.
+                // On the normal path the document lock is released here, after the final commit.
                 docLock.Dispose();
             }
         }
@@ -1762,7 +1762,7 @@ namespace QUANORO
         }
 
         [CommandMethod("GLD")]
-        public void XXX()
+        public void GLD()
         {
             if (Common.Authority.Validated())
             {
@@ -1781,7 +1781,7 @@ namespace QUANORO
         }
 
         [CommandMethod("LXD")]
-        public void XXK()
+        public void LXD()
         {
             if (Common.Authority.Validated())
             {
@@ -1819,7 +1819,7 @@ namespace QUANORO
         }
 
         [CommandMethod("DSag")]
-        public void XXSag()
+        public void DSag()
         {
             if (Common.Authority.Validated())
             {
