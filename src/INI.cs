@@ -24,7 +24,7 @@ namespace QUANORO
         /// <param name="section">Section名称</param>
         /// <param name="key">Key键名</param>
         /// <param name="def">def默认值</param>
-        /// <param name="retVal">stVal存储流</param>
+        /// <param name="retVal">retVal存储流</param>
         /// <param name="size">size存储流大小</param>
         /// <param name="filePath">filePath INI文件路径，如果指定的是INI文件名，则必须位于WINDOWS目录下</param>
         /// <returns>实际读取到的长度</returns>
@@ -68,8 +68,8 @@ namespace QUANORO
             if (File.Exists(iniFilePath))
             {
 
-                long OpStation = WritePrivateProfileString(Section, Key, Value, iniFilePath);
-                if (OpStation == 0)
+                long result = WritePrivateProfileString(Section, Key, Value, iniFilePath);
+                if (result == 0)
                 {
                     return false;
                 }

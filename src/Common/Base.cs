@@ -988,7 +988,7 @@ namespace QUANORO.Common
                     {
                         // Reopened by ObjectId because the Entity objects came from an earlier,
                         // committed transaction.
-                        Entity ent_xt = (Entity)trans.GetObject(ent.ObjectId, OpenMode.ForWrite, true) as Entity;
+                        Entity ent_xt = (Entity)trans.GetObject(ent.ObjectId, OpenMode.ForWrite, true);
                         ent_xt.TransformBy(Matrix3d.Displacement(new Vector3d(-200, 0, 0))); //反向平移距离
                         DBText text1 = ent_xt as DBText;
                         MText text2 = ent_xt as MText;
@@ -1005,7 +1005,6 @@ namespace QUANORO.Common
                     }
                     //加字
                     //依次插入底框年月编单位、年月编时间
-                    DateTime dt = DateTime.Now;
                     //获取样式
                     TextStyleTable Style = (TextStyleTable)trans.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
                     // The year, month and "竣工图编制" texts use the "tbwz" text style. Style[...]
@@ -1073,7 +1072,6 @@ namespace QUANORO.Common
         public static void FolderS2Z(string folderPath, double y, double m)
         {
             DirectoryInfo norFolder = new DirectoryInfo(folderPath); //获取未处理的施工图目录
-            DirectoryInfo parentFolder = norFolder.Parent; //未处理施工图父目录
             DirectoryInfo disFolder = Directory.CreateDirectory(norFolder.FullName + @"\竣工图"); //创建竣工图目录
             foreach (FileInfo file in norFolder.GetFiles()) //循环遍历到所有文件，包括有后缀的文件
             {
@@ -1104,7 +1102,6 @@ namespace QUANORO.Common
         public static void FolderS2Znew(string folderPath, int y, int m)
         {
             DirectoryInfo norFolder = new DirectoryInfo(folderPath); //获取未处理的施工图目录
-            DirectoryInfo parentFolder = norFolder.Parent; //未处理施工图父目录
             // Output goes into a "竣工图" subfolder of the source folder. CreateDirectory does not
             // fail if the folder already exists. Only files directly in the folder are processed.
             DirectoryInfo disFolder = Directory.CreateDirectory(norFolder.FullName + @"\竣工图"); //创建竣工图目录

@@ -28,13 +28,13 @@ namespace QUANORO.Common
             }
         }
         //写入属性
-        public static void AddApp(Database db, ObjectId objId, string value)
+        public static void AddApp(Database db, ObjectId objId, string appName)
         {
                 using (Transaction ts = db.TransactionManager.StartTransaction())
                 {
                     Entity entity = ts.GetObject(objId, OpenMode.ForWrite) as Entity;
                     ResultBuffer resultBuffer = new ResultBuffer();
-                    resultBuffer.Add(new TypedValue(1001, value));///如果没有regedit，这里就会报错。
+                    resultBuffer.Add(new TypedValue(1001, appName));///如果没有regedit，这里就会报错。
                     entity.XData = resultBuffer;
                     ts.Commit();
                 }
@@ -155,8 +155,6 @@ namespace QUANORO.Common
         }
         public List<object> GetXDataList(Entity ent)
         {
-            
-            var ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
             List<object> temlist = new List<object>();
             Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction ts = db.TransactionManager.StartTransaction())
