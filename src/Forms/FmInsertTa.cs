@@ -44,8 +44,8 @@ namespace QUANORO.Forms
         {
             // These methods write to the drawing from a form button rather than from a command, so
             // the document has to be locked.
-            DocumentLock doc1 = Application.DocumentManager.MdiActiveDocument.LockDocument();
-            using (doc1)
+            DocumentLock docLock = Application.DocumentManager.MdiActiveDocument.LockDocument();
+            using (docLock)
             {
                 // Order matters. SetLayerLinetype looks the layer up by name, so the phase layers
                 // must exist first. It only assigns a linetype already in the table, so the
@@ -56,7 +56,7 @@ namespace QUANORO.Forms
                 SetLayerLinetype("B相", "DASHDOT");
                 SetLayerLinetype("C相", "DASHED2");
 
-                List<string> strings = new List<string> { "JL", "JR", "SJL", "SJR", "SJGL", "SJGR", "JGL", "JGR" };
+                List<string> towerBlockNames = new List<string> { "JL", "JR", "SJL", "SJR", "SJGL", "SJGR", "JGL", "JGR" };
                
                 Point3d[] pts = new Point3d[4];
                 Point3d[] pts1 = new Point3d[4];
@@ -92,7 +92,7 @@ namespace QUANORO.Forms
 
                         // Only the eight tower blocks inserted from this dialog carry the
                         // conductor attributes read below.
-                        if (!strings.Contains(br2.Name))
+                        if (!towerBlockNames.Contains(br2.Name))
                             return;
 
                         pos = br2.Position;
@@ -214,8 +214,8 @@ namespace QUANORO.Forms
 
         public static void ConnectWire()
         {
-            DocumentLock doc1 = Application.DocumentManager.MdiActiveDocument.LockDocument();
-            using (doc1)
+            DocumentLock docLock = Application.DocumentManager.MdiActiveDocument.LockDocument();
+            using (docLock)
             {
                 // Same order as in DrawOff: create the layers, load the linetypes, then assign
                 // them.
@@ -224,7 +224,7 @@ namespace QUANORO.Forms
                 LoadLinetype("DASHED2");
                 SetLayerLinetype("B相", "DASHDOT");
                 SetLayerLinetype("C相", "DASHED2");
-                List<string> strings = new List<string> { "JL","JR", "SJL", "SJR", "SJGL", "SJGR", "JGL", "JGR" };
+                List<string> towerBlockNames = new List<string> { "JL","JR", "SJL", "SJR", "SJGL", "SJGR", "JGL", "JGR" };
                
                 List<Point3d>[] pts = new List<Point3d>[] { new List<Point3d>(), new List<Point3d>(), new List<Point3d>(), new List<Point3d>() };
                 List<Point3d>[] pts1 = new List<Point3d>[] { new List<Point3d>(), new List<Point3d>(), new List<Point3d>(), new List<Point3d>() };
@@ -248,7 +248,7 @@ namespace QUANORO.Forms
                             continue;
                         }
                         BlockReference br2 = trans.GetObject(obj, OpenMode.ForRead) as BlockReference;
-                        if (!strings.Contains(br2.Name))
+                        if (!towerBlockNames.Contains(br2.Name))
                         {
                             continue;
                         }
@@ -432,15 +432,15 @@ namespace QUANORO.Forms
                 LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
                 LayerTableRecord ltr = tr.GetObject(lt[layerName], OpenMode.ForRead) as LayerTableRecord;
 
-                LinetypeTable ntlt = tr.GetObject(db.LinetypeTableId, OpenMode.ForRead) as LinetypeTable;
+                LinetypeTable linetypeTable = tr.GetObject(db.LinetypeTableId, OpenMode.ForRead) as LinetypeTable;
 
 
                 // If the linetype could not be loaded, the layer keeps its current linetype and no
                 // error is raised.
-                if (ntlt.Has(lineType))
+                if (linetypeTable.Has(lineType))
                 {
                     ltr.UpgradeOpen();
-                    ltr.LinetypeObjectId = ntlt[lineType];
+                    ltr.LinetypeObjectId = linetypeTable[lineType];
                 }
                 tr.Commit();
             }

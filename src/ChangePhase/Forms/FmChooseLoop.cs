@@ -468,9 +468,6 @@ namespace QUANORO.ChangePhase.Forms
         {
             List<Tower> towers = new List<Tower>();
             List<string> jts = new List<string>() { "JL", "JR", "SJL", "SJR", "SJGL", "SJGR", "JGL", "JGR" };
-            List<Point3d>[] filelds = new List<Point3d>[] { new List<Point3d>(), new List<Point3d>(), new List<Point3d>(), new List<Point3d>() };
-            List<Point3d>[] fieldas = new List<Point3d>[] { new List<Point3d>(), new List<Point3d>(), new List<Point3d>(), new List<Point3d>() };
-            List<Point3d>[] fieldbs = new List<Point3d>[] { new List<Point3d>(), new List<Point3d>(), new List<Point3d>(), new List<Point3d>() };
 
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -504,9 +501,9 @@ namespace QUANORO.ChangePhase.Forms
                         if (bkr.Name == "JR" || bkr.Name == "JL")
                         {
                             ta.Class = "单回";
-                            foreach (ObjectId adk in bkr.AttributeCollection)
+                            foreach (ObjectId attId in bkr.AttributeCollection)
                             {
-                                AttributeReference abr = trans.GetObject(adk, OpenMode.ForRead) as AttributeReference;
+                                AttributeReference abr = trans.GetObject(attId, OpenMode.ForRead) as AttributeReference;
                                 switch (abr.Tag.ToString())
                                 {
                                     case "塔号": ta.ID = abr.TextString; break;
@@ -525,9 +522,9 @@ namespace QUANORO.ChangePhase.Forms
                             // whichever loop each attribute names, so both circuits share one slot
                             // layout.
                             ta.Class = "双回";
-                            foreach (ObjectId adk in bkr.AttributeCollection)
+                            foreach (ObjectId attId in bkr.AttributeCollection)
                             {
-                                AttributeReference abr = trans.GetObject(adk, OpenMode.ForRead) as AttributeReference;
+                                AttributeReference abr = trans.GetObject(attId, OpenMode.ForRead) as AttributeReference;
                                 switch (abr.Tag.ToString())
                                 {
                                     case "塔号": ta.ID = abr.TextString; break;
@@ -546,9 +543,9 @@ namespace QUANORO.ChangePhase.Forms
                             // Gantries have no 塔型 attribute, and their positions are 右相, 中相 and
                             // 左相.
                             ta.Class = "双回架构";
-                            foreach (ObjectId adk in bkr.AttributeCollection)
+                            foreach (ObjectId attId in bkr.AttributeCollection)
                             {
-                                AttributeReference abr = trans.GetObject(adk, OpenMode.ForRead) as AttributeReference;
+                                AttributeReference abr = trans.GetObject(attId, OpenMode.ForRead) as AttributeReference;
                                 switch (abr.Tag.ToString())
                                 {
                                     case "塔号": ta.ID = abr.TextString; break;
@@ -564,9 +561,9 @@ namespace QUANORO.ChangePhase.Forms
                         else if (bkr.Name == "JGR" || bkr.Name == "JGL")
                         {
                             ta.Class = "单回架构";
-                            foreach (ObjectId adk in bkr.AttributeCollection)
+                            foreach (ObjectId attId in bkr.AttributeCollection)
                             {
-                                AttributeReference abr = trans.GetObject(adk, OpenMode.ForRead) as AttributeReference;
+                                AttributeReference abr = trans.GetObject(attId, OpenMode.ForRead) as AttributeReference;
                                 switch (abr.Tag.ToString())
                                 {
                                     case "塔号": ta.ID = abr.TextString; break;
