@@ -93,41 +93,41 @@ public class Rotate3DJig : DrawJig
     //用户操作的捕捉
     protected override SamplerStatus Sampler(JigPrompts prompts)
     {
-        JigPromptAngleOptions pDistOpts = new JigPromptAngleOptions();//Jig
-        pDistOpts.UserInputControls = (UserInputControls.Accept3dCoordinates
+        JigPromptAngleOptions pAngleOpts = new JigPromptAngleOptions();//Jig
+        pAngleOpts.UserInputControls = (UserInputControls.Accept3dCoordinates
             | UserInputControls.NoNegativeResponseAccepted
             | UserInputControls.NullResponseAccepted//允许响应确定按钮的空输入
             );//可以接受点坐标，允许回车结束
-        pDistOpts.SetMessageAndKeywords("\nSpecify endpoint of arc or [X/Y/Z]: ", "X Y Z");
-        PromptDoubleResult pPntRes = prompts.AcquireAngle(pDistOpts);
+        pAngleOpts.SetMessageAndKeywords("\nSpecify endpoint of arc or [X/Y/Z]: ", "X Y Z");
+        PromptDoubleResult pAngleRes = prompts.AcquireAngle(pAngleOpts);
         // A keyword answer only switches the axis and leaves angle as it was.
-        if (pPntRes.Status == PromptStatus.Keyword)
+        if (pAngleRes.Status == PromptStatus.Keyword)
         {
-            if (pPntRes.StringResult == "X")
+            if (pAngleRes.StringResult == "X")
             {
                 axis = Vector3d.XAxis;
             }
-            else if (pPntRes.StringResult == "Y")
+            else if (pAngleRes.StringResult == "Y")
             {
                 axis = Vector3d.YAxis;
             }
-            else if (pPntRes.StringResult == "Z")
+            else if (pAngleRes.StringResult == "Z")
             {
                 axis = Vector3d.ZAxis;
             }
             return SamplerStatus.OK;
         }
-        else if (pPntRes.Status == PromptStatus.OK)
+        else if (pAngleRes.Status == PromptStatus.OK)
         {
-            if (axis.Equals(Vector3d.XAxis)) xrotateAngle = pPntRes.Value; else if (axis.Equals(Vector3d.YAxis)) yrotateAngle = pPntRes.Value; else zrotateAngle = pPntRes.Value;
+            if (axis.Equals(Vector3d.XAxis)) xrotateAngle = pAngleRes.Value; else if (axis.Equals(Vector3d.YAxis)) yrotateAngle = pAngleRes.Value; else zrotateAngle = pAngleRes.Value;
             // Returning NoChange for an unchanged angle skips a redraw.
-            if (angle == pPntRes.Value)
+            if (angle == pAngleRes.Value)
             {
                 return SamplerStatus.NoChange;
             }
             else
             {
-                angle = pPntRes.Value;
+                angle = pAngleRes.Value;
                 return SamplerStatus.OK;
             }
         }
@@ -162,9 +162,7 @@ public class Rotate3DJig : DrawJig
             // GetPoint returns UCS coordinates; they are converted to world coordinates, which the
             // transformation matrices work in.
             basePnt = basePnt.TransformBy(doc.Editor.CurrentUserCoordinateSystem);
-            Rotate3DJig Rotate3DJig = new Rotate3DJig(basePnt);
-            JigPromptStringOptions pStrOpts = new JigPromptStringOptions();
-            pStrOpts.SetMessageAndKeywords("\nSpecify endpoint of arc or [x/y/z]: ", "x y z");
+            Rotate3DJig jig = new Rotate3DJig(basePnt);
 
             // The entities stay open for write in this transaction for the whole drag; returning
             // without Commit disposes it and discards any change.
@@ -174,27 +172,27 @@ public class Rotate3DJig : DrawJig
                 foreach (ObjectId id in ssRes.Value.GetObjectIds())
                 {
                     Entity entity = (Entity)trans.GetObject(id, OpenMode.ForWrite);
-                    Rotate3DJig.AddEntity(entity);
+                    jig.AddEntity(entity);
                 }
                 //调用Jig进行拖动
                 PromptResult Res;
                 do
                 {
-                    Res = doc.Editor.Drag(Rotate3DJig);
+                    Res = doc.Editor.Drag(jig);
                     // A keyword response does not count as a step.
                     if (Res.Status == PromptStatus.Keyword)
                     {
                     }
                     else
                     {
-                        Rotate3DJig.step += 1;
+                        jig.step += 1;
                     }
-                } while ((Res.Status == PromptStatus.OK || Res.Status == PromptStatus.Keyword) && Rotate3DJig.step <= Rotate3DJig.totalStepNum);
+                } while ((Res.Status == PromptStatus.OK || Res.Status == PromptStatus.Keyword) && jig.step <= jig.totalStepNum);
                 // Starting from 1, three accepted drags bring step to 4, which is totalStepNum +
                 // 1; only then are the entities transformed and the transaction committed.
-                if (Res.Status == PromptStatus.OK && Rotate3DJig.step == Rotate3DJig.totalStepNum + 1)
+                if (Res.Status == PromptStatus.OK && jig.step == jig.totalStepNum + 1)
                 {
-                    Rotate3DJig.TransformEntities();
+                    jig.TransformEntities();
                 }
                 else
                 {

@@ -116,9 +116,4 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         public JigPromptDistanceOptions(string message) : base(message) { }
     }
-
-    public sealed partial class JigPromptStringOptions : JigPromptOptions
-    {
-        public JigPromptStringOptions() { }
-    }
 }
