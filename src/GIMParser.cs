@@ -57,22 +57,22 @@ namespace QUANORO
                                 TowerDevice tower = new TowerDevice(actPath + group.Tower);
                                 Dev tower1 = new Dev(devPath + tower.Pointer);
                                 // Nominal height in millimetres, or 0 when the base family file is
-                                // missing; diameter is always passed as 0.
+                                // missing; the sub-leg height is always passed as 0.
                                 double height = GetH(tower.BaseFamily.Path);
-                                double diameter = 0;
+                                double subLegH = 0;
                                 
                                 
                                 foreach (var modidx in tower1.SolidModels)
                                 {
                                     Phm modphm = new Phm(phmPath + modidx.Model);
                                       // Only the first solid model of each PHM file is used; an
-                                      // empty list throws into the catch below and that tower
-                                      // model is skipped.
+                                      // empty list throws past the catch below to the group's catch,
+                                      // and the rest of that group is skipped.
                                       string modabs = modpath + modphm.SolidModels[0].Model;
                               
                                     try
                                     {
-                                        GIMModel.InsertTower(modabs, modphm.SolidModels[0].Model, height, diameter, group.BLHA);
+                                        GIMModel.InsertTower(modabs, modphm.SolidModels[0].Model, height, subLegH, group.BLHA);
                                     }
                                     catch
                                     {
@@ -80,15 +80,15 @@ namespace QUANORO
                                 }
                                 if (group.StringNum > 0)
                                 {
-                                    foreach (string wireIdx in group.Strings)
+                                    foreach (string stringIdx in group.Strings)
                                     {
                                         List<Matrix3d> matrix = new List<Matrix3d>();
-                                        TowerDevice wire = new TowerDevice(actPath + wireIdx);
-                                        Matrix3d matrix1 = wire.Matrix;
-                                        Dev wire1 = new Dev(devPath + wire.Pointer);
-                                        if (wire1.ModelNum > 0)
+                                        TowerDevice stringDevice = new TowerDevice(actPath + stringIdx);
+                                        Matrix3d matrix1 = stringDevice.Matrix;
+                                        Dev stringDev = new Dev(devPath + stringDevice.Pointer);
+                                        if (stringDev.ModelNum > 0)
                                         {
-                                            foreach (var modidx in wire1.SolidModels)
+                                            foreach (var modidx in stringDev.SolidModels)
                                             {
                                                 // Transforms are collected from the string
                                                 // placement, the device model and the PHM model, in
@@ -122,15 +122,15 @@ namespace QUANORO
                                 {
                                     foreach (string baseIdx in group.Bases)
                                     {
-                                        TowerDevice Base = new TowerDevice(actPath + baseIdx);
-                                        Matrix3d matrix1 = Base.Matrix;
-                                        Dev base1 = new Dev(devPath + Base.Pointer);
-                                        if (base1.ModelNum > 0)
+                                        TowerDevice baseDevice = new TowerDevice(actPath + baseIdx);
+                                        Matrix3d matrix1 = baseDevice.Matrix;
+                                        Dev baseDev = new Dev(devPath + baseDevice.Pointer);
+                                        if (baseDev.ModelNum > 0)
                                         {
                                             // Read but not passed on; only the base placement
                                             // matrix reaches InsertBase.
-                                            Matrix3d matrix0 = base1.SolidModels[0].Matrix;
-                                            Phm phm1 = new Phm(phmPath +base1.SolidModels[0].Model);
+                                            Matrix3d matrix0 = baseDev.SolidModels[0].Matrix;
+                                            Phm phm1 = new Phm(phmPath +baseDev.SolidModels[0].Model);
                                             if (phm1.ModelNum > 0)
                                             {
                                                 Matrix3d matrix2 = phm1.SolidModels[0].Matrix;
