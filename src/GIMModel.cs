@@ -551,7 +551,7 @@ namespace QUANORO
 
                     foreach (SolidModel sm in dev_Base.SolidModels)
                     {
-                        // Only the first solid model of each part file and of its phase file is
+                        // Only the first solid model of each part file and of its .phm file is
                         // followed.
                         Dev dev = new Dev(g_Path + sm.Model);
                         
@@ -669,16 +669,16 @@ namespace QUANORO
                 // sub-conductors and is only logged.
                 for (int i = 0; i < wire.Split; i++)
                 {
-                    Matrix3d tg = Matrix3d.Rotation(wire.Pt0.BLHA.A * Math.PI / 180 - Math.PI / 2, new Vector3d(0, 0, 1), rPoint);
+                    Matrix3d rot0 = Matrix3d.Rotation(wire.Pt0.BLHA.A * Math.PI / 180 - Math.PI / 2, new Vector3d(0, 0, 1), rPoint);
 
                     Point3d pt02d = rPoint.TransformBy(wire.Pt0.Matrixs[i]);
-                    pt02d = pt02d.TransformBy(tg);
+                    pt02d = pt02d.TransformBy(rot0);
                     pt0d = pt02d.Add(pt0.GetAsVector());
 
-                    Matrix3d tt = Matrix3d.Rotation(wire.Pt1.BLHA.A * Math.PI / 180 - Math.PI / 2, new Vector3d(0, 0, 1), rPoint);
+                    Matrix3d rot1 = Matrix3d.Rotation(wire.Pt1.BLHA.A * Math.PI / 180 - Math.PI / 2, new Vector3d(0, 0, 1), rPoint);
 
                     Point3d pt12d = rPoint.TransformBy(wire.Pt1.Matrixs[i]);
-                    pt12d = pt12d.TransformBy(tt);
+                    pt12d = pt12d.TransformBy(rot1);
                     pt1d = pt12d.Add(pt1.GetAsVector());
 
                     // K is multiplied by 1000 before it is passed to the catenary drawing.

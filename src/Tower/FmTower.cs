@@ -101,7 +101,7 @@ namespace QUANORO.Tower
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
 
-                Point3d instertPoint = new Point3d();//图块的插入点
+                Point3d insertPoint = new Point3d();//图块的插入点
                 ObjectId btrId = new ObjectId();
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
@@ -114,8 +114,7 @@ namespace QUANORO.Tower
                     {
                         return;
                     }
-                    Point3d p0 = new Point3d(pp0r.Value[0], pp0r.Value[1], pp0r.Value[2]);
-                    instertPoint = p0;
+                    insertPoint = pp0r.Value;
 
                     // Nodes are drawn relative to the block origin, so the reference's insertion point
                     // carries them to the picked point.
@@ -170,7 +169,7 @@ namespace QUANORO.Tower
                     //将块引用添加到模型空间
                     BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                     BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                    BlockReference br = new BlockReference(instertPoint, btrId);
+                    BlockReference br = new BlockReference(insertPoint, btrId);
                     btr.AppendEntity(br);
                     trans.AddNewlyCreatedDBObject(br, true);
                     trans.Commit();
