@@ -9,7 +9,7 @@ namespace QUANORO
     public class SlackSpan
     {
         private double safetyFactor;
-        private double avgFaoctr;
+        private double avgFactor;
         private double span;
         private double height;
         private double maxForce;
@@ -40,8 +40,8 @@ namespace QUANORO
         }
         public double AvgFactor
         {
-            get { return avgFaoctr; }
-            set { avgFaoctr = value; }
+            get { return avgFactor; }
+            set { avgFactor = value; }
         }
         public double Span
         {

@@ -364,7 +364,6 @@ namespace QUANORO
         /// </summary>
         public double Tension(double[] ToCalc, string[] Known)
         {
-            double res;
             double A = double.Parse(Known[1]);
             double B = double.Parse(Known[2]);
             double C = double.Parse(Known[3]);
@@ -406,15 +405,13 @@ namespace QUANORO
                     2 * Math.Atan(1);
                 X = Math.Abs(p) * (2 * Math.Cos(psi / 3) - sign) / 3;
             }
-            res = X;
-            return res;
+            return X;
         }
         /// <summary>
         /// The same cubic solver as Tension, but it takes p and epsi directly.
         /// </summary>
         public double TesnsionOverPull(double p, double epsi)
         {
-            double result;
             double sign = p / Math.Abs(p);
             double alfaTemp = 13.5 * epsi / Math.Pow(Math.Abs(p), 3) - sign;
             double X; 
@@ -431,8 +428,7 @@ namespace QUANORO
                     2 * Math.Atan(1);
                 X = Math.Abs(p) * (2 * Math.Cos(psi / 3) - sign) / 3;
             }
-            result = X;
-            return result;
+            return X;
         }
         /// <summary>
         /// Treats the span as a chain of sections: string 1, wire segments split at the down-leads,
@@ -555,7 +551,6 @@ namespace QUANORO
         /// </summary>
         public double TensionStringing(double[] ToCalc, double[] Known)
         {
-            double T;
             double A = Known[1];
             double B = Known[0];
             double C = Known[2];
@@ -578,8 +573,7 @@ namespace QUANORO
                     2 * Math.Atan (1);
                 X = Math.Abs(p) * (2 * Math.Cos(psi / 3) - sign) / 3;
             }
-            T = X;
-            return T;
+            return X;
         }
         /// <summary>
         /// Stringing with only string 1 hung, as two sections. The zero-shear point uses the

@@ -50,12 +50,12 @@ namespace QUANORO
             get { return sectionalArea; }
             set { sectionalArea = value; }
         }
-        private double expansionCoefficint;
+        private double expansionCoefficient;
 
         public double ExpansionCoefficient
         {
-            get { return expansionCoefficint; }
-            set { expansionCoefficint = value; }
+            get { return expansionCoefficient; }
+            set { expansionCoefficient = value; }
         }
         private double ratedStrenth;
 
