@@ -128,16 +128,15 @@ namespace QUANORO
                 // The transaction is then disposed uncommitted, so nothing is drawn, and
                 // DialogResult is not set.
                 ObjectId szId = Draw.SZ(new Point3d(0.0, 0.0, 0.0), double.Parse(this.txtH1.Text), double.Parse(this.txtH2.Text), double.Parse(this.txtH3.Text), double.Parse(this.txtH4.Text), double.Parse(this.txtL1.Text), double.Parse(this.txtL2.Text), double.Parse(this.txtL3.Text), double.Parse(this.txtL4.Text), double.Parse(this.txtL1s.Text), double.Parse(this.txtL2s.Text), double.Parse(this.txtL3s.Text), double.Parse(this.txtL4s.Text));
-                Autodesk.AutoCAD.ApplicationServices.Document mdiActiveDocument2 = ACAD.DocumentManager.MdiActiveDocument;
                 // The jig starts from the same origin the profile was drawn at, so its base point
                 // sits on the drawn geometry.
                 if (MoveRotateScaleJig.Jig(new Point3d(0.0, 0.0, 0.0), szId))
                 {
-                    mdiActiveDocument2.Editor.WriteMessage("\nSuccess\n");
+                    editor.WriteMessage("\nSuccess\n");
                 }
                 else
                 {
-                    mdiActiveDocument2.Editor.WriteMessage("\nFailure\n");
+                    editor.WriteMessage("\nFailure\n");
                 }
                 // The transaction commits whether or not Jig succeeds, so the drawn profile is
                 // kept in either case.

@@ -74,11 +74,6 @@ namespace QUANORO.InString
 
             Document acDoc = AcAp.DocumentManager.MdiActiveDocument;
             Database acCurDb = acDoc.Database;
-            ObjectId acObjId = ObjectId.Null;
-            Point3d acPt3d1 = new Point3d();
-            Point3d acPt3d2 = new Point3d();
-            Vector3d posVec1 = new Vector3d();
-            Vector3d posVec2 = new Vector3d();
             // Writing to the drawing from a form event needs the document locked, until the
             // transaction ends.
             using (acDoc.LockDocument())
@@ -115,9 +110,6 @@ namespace QUANORO.InString
                 Point3d p1 = pt1.Add(new Vector3d(0, 0, -junH));
 
                 Point3d p2 = pt1.Add(new Vector3d(0, 0, -armL));
-                Point3d p3 = new Point3d(p2.X, p2.Y, p2.Z);
-                Point3d p4 = new Point3d(p2.X, p2.Y, p2.Z);
-                Point3d p5 = new Point3d(p2.X, p2.Y, p2.Z);
                 Point3dCollection p_c = new Point3dCollection();
                 Point3dCollection p_c2 = new Point3dCollection();
 
@@ -171,7 +163,7 @@ namespace QUANORO.InString
                 double deltaAngle = Math.Acos((initJumperL / 2 - hengL / 2) / armL);
                 // Tilts the arm from plumb by 90° minus deltaAngle (36.87° in the example), about
                 // the pt1→pt3 direction through pt1.
-                Matrix3d m_rotateBeforeLeft = Matrix3d.Rotation(1.5707963267948966 - deltaAngle, new Vector3d(pt1.X - pt3.X, pt1.Y - pt3.Y, pt1.Z - pt3.Z), pt1);
+                Matrix3d m_rotateBeforeLeft = Matrix3d.Rotation(Math.PI / 2 - deltaAngle, new Vector3d(pt1.X - pt3.X, pt1.Y - pt3.Y, pt1.Z - pt3.Z), pt1);
                 LeftLine.TransformBy(m_rotateBeforeLeft);
                 LeftJunLoop.TransformBy(m_rotateBeforeLeft);
 
@@ -214,7 +206,7 @@ namespace QUANORO.InString
 
                 Matrix3d m_rotate2 = Matrix3d.Rotation(Math.PI, new Vector3d(0, 0, 1), Common.Base.MidPoint(pt1, pt4));
                 Entity LeftLine2 = LeftLine.GetTransformedCopy(m_rotate2);
-                Entity LeftLine22 = RightLine.GetTransformedCopy(m_rotate2);
+                Entity RightLine2 = RightLine.GetTransformedCopy(m_rotate2);
 
                 Entity LeftJLoop2 = LeftJunLoop.GetTransformedCopy(m_rotate2);
                 Entity RightJLoop2 = RightJLoop.GetTransformedCopy(m_rotate2);
@@ -244,14 +236,12 @@ namespace QUANORO.InString
                 }
                 else if (splitNum == 2)
                 {
-                    bool temp = true;
                     Point3d s_p1 = new Point3d(startPoint.X, startPoint.Y - rectParm2 * splitSpace / 2, startPoint.Z - rectParm1 * splitSpace / 2);
                     Point3d s_p2 = new Point3d(startPoint.X, startPoint.Y + rectParm2 * splitSpace / 2, startPoint.Z + rectParm1 * splitSpace / 2);
                     entities.Add(new Line(s_p1, s_p2));
                 }
                 else if (splitNum == 3)
                 {
-                    bool temp = true;
                     // Equilateral triangle of side splitSpace: top vertex at the circumradius
                     // s/√3, base at s/√12 below centre. E.g. s 400 puts them at about 230.9 and
                     // 115.5.
@@ -298,7 +288,7 @@ namespace QUANORO.InString
                     // tube axis, each applied to the previous copy, give six conductor lines in
                     // total.
                     Matrix3d m2 = Matrix3d.Rotation(Math.PI / 3, TMEndPt - TMStartPt, TMStartPt);
-                    Entity Line111 = (Line44 as Entity).GetTransformedCopy(m2);
+                    Entity Line111 = Line44.GetTransformedCopy(m2);
                     Entity Line333 = Line111.GetTransformedCopy(m2);
                     Entity Line444 = Line333.GetTransformedCopy(m2);
                     Entity Line555 = Line444.GetTransformedCopy(m2);
@@ -339,7 +329,7 @@ namespace QUANORO.InString
                 }
                 entities.Add(LeftLine);
                 entities.Add(RightLine);
-                entities.Add(LeftLine22);
+                entities.Add(RightLine2);
                 entities.Add(LeftLine2);
                 entities.Add(LeftJunLoop);
                 entities.Add(RightJLoop);
@@ -358,10 +348,10 @@ namespace QUANORO.InString
                 }
                 // Runs after the loop, so the four grading rings are already appended and added to
                 // the transaction when the '类型:0' tag goes on them. Only the rings get this tag.
-                QUANORO.Common.ExDic.SetExDic(LeftJunLoop as Entity, trans, exList);
-                QUANORO.Common.ExDic.SetExDic(RightJLoop as Entity, trans, exList);
-                QUANORO.Common.ExDic.SetExDic(RightJLoop2 as Entity, trans, exList);
-                QUANORO.Common.ExDic.SetExDic(LeftJLoop2 as Entity, trans, exList);
+                QUANORO.Common.ExDic.SetExDic(LeftJunLoop, trans, exList);
+                QUANORO.Common.ExDic.SetExDic(RightJLoop, trans, exList);
+                QUANORO.Common.ExDic.SetExDic(RightJLoop2, trans, exList);
+                QUANORO.Common.ExDic.SetExDic(LeftJLoop2, trans, exList);
                 trans.Commit();
                 // When the form is shown with ShowDialog this closes it, which raises
                 // FmJumper_FormClosed and saves the inputs.
